@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameTest : MonoBehaviour
+{
+    void Awake()
+    {
+        UISettings.surfer = 1;
+    }
+}
