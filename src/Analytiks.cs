@@ -130,11 +130,11 @@ public class Analytiks : MonoBehaviour
 			// field.
 			string hash = Md5.Md5Sum(SystemInfo.deviceUniqueIdentifier + "YOUR_HASH_SALT");
 
-			// Local offset from UTC, taken from the TimeSpan text. Two clock reads rarely tick at
-			// the same instant, so the text usually has a fraction. "02:00:00.0000010" cut to 9
+			// Local offset from UTC, taken from the TimeSpan text, padded with a dot when both clock
+			// reads fall in the same tick and it has no fraction. "02:00:00.0000010" cut to 9
 			// characters is "02:00:00.", and the trailing dot is dropped. "-05:00:00.0000010"
 			// gives "-05:00:00" as it is.
-			string timeZoneDevice = (System.DateTime.Now - System.DateTime.UtcNow).ToString().Substring(0,9);
+			string timeZoneDevice = (System.DateTime.Now - System.DateTime.UtcNow).ToString().PadRight(9, '.').Substring(0,9);
 			if(timeZoneDevice[8] == '.')
 			{
 				timeZoneDevice = timeZoneDevice.Substring(0,8);
@@ -224,7 +224,7 @@ public class Analytiks : MonoBehaviour
 		// DateTime.ToString text. The first ten characters are the date, then one separator, then
 		// eight characters of time.
 		logDate = System.DateTime.Now.ToString();
-		timeZone = (System.DateTime.Now - System.DateTime.UtcNow).ToString().Substring(0,9);
+		timeZone = (System.DateTime.Now - System.DateTime.UtcNow).ToString().PadRight(9, '.').Substring(0,9);
 		
 		if(timeZone[8] == '.')
 		{

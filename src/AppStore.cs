@@ -14,5 +14,6 @@ public enum AppStore
     Oculus,
     Steam,
     Unlocked,
+    Download,
 
 }

@@ -414,7 +414,7 @@ public class BarControl2 : MonoBehaviour
                 if (Physics.Raycast(transform.position, -Vector3.up, out h, 100f, ~surferLayer))
                 {
                     shh.Init(transform.position, 1, true, null);
-                    shh.Sample(ref waterHeight);
+                    shh.Sample(out waterHeight);
 
 
                     if (h.transform.gameObject.layer == LayerMask.NameToLayer("Terrain"))
@@ -453,7 +453,7 @@ public class BarControl2 : MonoBehaviour
                 else
                 {
                     shh.Init(transform.position, 1, true, null);
-                    shh.Sample(ref waterHeight);
+                    shh.Sample(out waterHeight);
                     heightRider = waterHeight + 0f;
                     onwater = true;
 

@@ -759,7 +759,6 @@ public class UISettings : MonoBehaviour {
                 yield break;
             }
 
-            if (type == "Terrain") realLocations = null;
         } else {
 
             // Unload(false) below frees the bundle but keeps the loaded assets alive. So the

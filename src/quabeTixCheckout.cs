@@ -43,9 +43,8 @@ public class quabeTixCheckout : MonoBehaviour
             // re-open the pending order with the new processor
             SetOrderWindowHeader(theader);
             SetOrderWindowButton(tbuttonTitle);
-            // This re-issues Buy with the cached fields even when BuyItem has never been called,
-            // in which case they are still null and zero.
-            checkout.Buy(tname, tprice, tquantity, tonComplete);
+            if (tname != null)
+                checkout.Buy(tname, tprice, tquantity, tonComplete);
         }
         prevPaypalProcessor = ToggleProcessors.paypalProcessor;
     }
