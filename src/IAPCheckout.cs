@@ -54,6 +54,7 @@ public class IAPCheckout : MonoBehaviour
         string descriptionMessageFormat = LanguageManager.GetText("PayInitialPromptIAP");
         string localizedPrice = API.GetLocalizedPriceString(productID);
         iapDialogBody.text = string.Format(descriptionMessageFormat, localizedName, localizedPrice);
+        iapDialogBuyButton.onClick.RemoveAllListeners();
         iapDialogBuyButton.onClick.AddListener(delegate { iapDialogBody.text = localizedMessage; API.BuyProduct(productID, ProductBought); });
     }
 

@@ -33,8 +33,6 @@ public class LanguageManager : MonoBehaviour
     public static IEnumerator LoadLanguage(int lang)
     {
         TextAsset asset = Resources.Load<TextAsset>("Languages/" + langNames[lang]);
-        if (asset == null)
-            asset = Resources.Load<TextAsset>("Languages/" + langNames[0]);
 
         texts.Clear();
         foreach (string line in asset.text.Split('\n'))
@@ -54,7 +52,7 @@ public class LanguageManager : MonoBehaviour
     public static string GetText(string key)
     {
         string text;
-        if (texts.TryGetValue(key, out text))
+        if (key != null && texts.TryGetValue(key, out text))
             return text;
         return key;
     }

@@ -580,7 +580,7 @@ public class PlayIntroSound : MonoBehaviour
 			if (appStore == AppStore.Download && publmayorversion != mayorversion)
 			{
 				//Change text of download button :
-				buttonDownload.GetComponentInChildren<Text>().text = LanguageManager.GetText("Download New Version");
+				buttonDownload.GetComponentInChildren<Text>(true).text = LanguageManager.GetText("Download New Version");
 
 				buttonDownload.gameObject.SetActive(true);
 			}

@@ -72,7 +72,7 @@ namespace UnityEngine
 
         static GameObject Prefab(string name, string[] found)
         {
-            var root = new GameObject(name);
+            var root = new GameObject(name, typeof(RectTransform));
             foreach (string line in found)
             {
                 Transform parent = root.transform;

@@ -1,0 +1,176 @@
+// Store: browse (J6), get or update an item (J7), buy a paid item (J8), and the rules they rest on.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using NetCheckout;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StoreTests
+{
+    const string ToStore = "wait 12;click buttonStore;wait 4;";
+
+    static string Purchased(string home)
+    {
+        string prefs = File.ReadAllText(Path.Combine(Run.Prefs(home), "prefs"));
+        Match m = Regex.Match(prefs, @"^ChickenLoop\t(.*)$", RegexOptions.Multiline);
+        return m.Success ? Uri.UnescapeDataString(m.Groups[1].Value) : "";
+    }
+
+    // A HOME whose saved preferences hold these key, value pairs.
+    static string HomeWith(params string[] pairs)
+    {
+        string home = Run.NewHome();
+        Directory.CreateDirectory(Run.Prefs(home));
+        File.WriteAllLines(Path.Combine(Run.Prefs(home), "prefs"), pairs.Chunk(2).Select(p => p[0] + "\t" + Uri.EscapeDataString(p[1])));
+        return home;
+    }
+
+    static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
+
+    // No exception thrown by the store's scripts, and the host did not stop on a missing object.
+    static void NoStoreFault(string output)
+    {
+        Assert.DoesNotMatch(@"at (UIStore|DialogsStore|StoreBanner|quabeTixCheckout|ToggleProcessors|LanguageManager)\.|Unhandled exception", output);
+    }
+
+    [Fact]
+    public void J6_BrowseShowsItemsPricesInfoAndBannerLink()
+    {
+        string output = Run.Example(ToStore + "show;click InfoButton;show;click Banner");
+        Assert.Contains("Scene Store", output);
+        Assert.Contains("Title: Cape Bay", output);
+        Assert.Contains("Description: A sandy cape with a beach and a point.", output);
+        Assert.Contains("Price: Free", output);
+        Assert.Contains("Price: US $2.99", output);
+        Assert.Contains("StoreInfo: Get new locations", output);
+        Assert.Contains("OpenURL https://www.quabetix.com/Kiteboarding", output);
+        NoStoreFault(output);
+    }
+
+    [Fact]
+    public void J7_GetFreeItemDownloadsAndRecordsIt()
+    {
+        string home = Run.NewHome();
+        string output = Run.Example(ToStore + "click Cape Bay;wait 4;show", home: home);
+        Assert.Contains("GetAssetBundle terrains.capebay", output);
+        Assert.Equal("|TER1", Purchased(home));
+        Assert.Contains("Status: Installed", output);
+        NoStoreFault(output);
+    }
+
+    static readonly Lazy<string> web = new Lazy<string>(() => WebStandIn.Start(WebStandIn.DefaultRoot));
+
+    // In-process, so the test's own call can approve the order the store is about to create.
+    static string InStore(Action<UIStore> beforeItems, Action then, string until)
+    {
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            Environment.SetEnvironmentVariable("HOME", Run.NewHome());
+            Environment.SetEnvironmentVariable("KITE_WEB", web.Value);
+            Host.Start();
+            StandInPlayer.LoadScene("Store");
+            beforeItems(UnityEngine.Object.FindObjectOfType<UIStore>());
+            WaitFor(() => Host.Find("Coral Reef") != null);
+            then();
+            WaitFor(() => output.ToString().Contains(until));
+            Host.Wait(0.5f);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    static void WaitFor(Func<bool> done)
+    {
+        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 20; ) Host.Wait(0.1f);
+    }
+
+    [Theory]
+    [InlineData("Stripe")]
+    [InlineData("PayPal")]
+    public void J8_BuyPaidItemRecordsAndRegistersThePurchase(string processor)
+    {
+        string order = null;
+        string output = InStore(store => { }, () =>
+        {
+            Host.Click(processor);
+            order = StandInClient.NextOrderIdForTest;
+            StandInClient.ApproveForTest(order, "rider@example.com");
+            Host.Click("Coral Reef");
+        }, "registerItem.php");
+        Assert.Contains("Order window: You are about to buy Coral Reef for $2.99.", output);
+        Assert.Contains("[" + LanguageManager.GetText("Buy") + "]", output);
+        Assert.Contains("|TER2", PlayerPrefs.GetString("ChickenLoop"));
+        Assert.Contains("GetAssetBundle terrains.coralreef", output);
+        Assert.Contains("POST /Kiteboarding/Store/registerItem.php", output);
+        Assert.Contains("order=" + processor + " " + order + " item=TER2 title=Coral Reef email=rider@example.com", output);
+        Assert.DoesNotContain("There was an error", output);
+        NoStoreFault(output);
+    }
+
+    [Fact]
+    public void PaidItemsDisabledShowNoPriceAndCannotBeChosen()
+    {
+        InStore(store => store.disablePaidItems = true, () => { }, "");
+        Text paid = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == "Coral Reef");
+        Assert.False(paid.GetComponentInParent<Button>().interactable);
+        Assert.Equal("", paid.transform.parent.Find("Price").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void FailedCheckoutSwitchesProcessorOnceAndRecordsNothing()
+    {
+        string home = Run.NewHome();
+        string output = Run.Example(ToStore + "click Coral Reef;wait 3", home: home);
+        Assert.Contains("Order window: You are about to buy Coral Reef", output);
+        Assert.Equal(1, Count(output, "There was an error with Stripe. Please try again with PayPal."));
+        Assert.Equal(1, Count(output, "There was an error with PayPal. Please try again with Stripe."));
+        Assert.Equal(2, Count(output, "OnUnlock False"));
+        Assert.DoesNotContain("registerItem", output);
+        Assert.DoesNotContain("TER2", Purchased(home));
+        NoStoreFault(output);
+    }
+
+    [Fact]
+    public void PurchasedItemNotCachedShowsUpdateAndUpdatesOnce()
+    {
+        string list = File.ReadAllText(Path.Combine(WebStandIn.DefaultRoot, "Kiteboarding/Store/items.txt"));
+        string home = HomeWith("StoreItems", list, "ChickenLoop", "|TER1");
+        string output = Run.Example(ToStore + "show;click Cape Bay;wait 4;show;click Cape Bay;wait 1", home: home);
+        Assert.Contains("Status: Update", output);
+        Assert.Contains("Status: Installed", output);
+        Assert.Equal(1, Count(output, "GetAssetBundle terrains.capebay"));
+        Assert.Equal("|TER1", Purchased(home));
+        NoStoreFault(output);
+    }
+
+    [Fact]
+    public void ItemTextsFollowTheLoadedLanguage()
+    {
+        string output = Run.Example(ToStore + "show", home: HomeWith("Language", "1"));
+        Assert.Contains("Description: Un cap de sable avec une plage et une pointe.", output);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void OfflineStoreShowsTheCachedListElseTheInternetMessage(bool visitedOnline)
+    {
+        string home = Run.NewHome();
+        if (visitedOnline) Run.Example(ToStore, home: home);
+        string output = Run.Example(ToStore + (visitedOnline ? "show;click Cape Bay;wait 1;" : "") + "show", offline: true, home: home);
+        Assert.Equal(visitedOnline, output.Contains("Title: Cape Bay"));
+        Assert.Contains("InternetText: No internet connection.", output);
+        Assert.DoesNotContain("GetAssetBundle", output);
+        NoStoreFault(output);
+    }
+}
