@@ -230,6 +230,7 @@ public static partial class Scenes
         foreach (string lang in LanguageManager.langNames)
         {
             Toggle t = Toggle("Button" + lang, languages, tc, "OnClickButton" + lang);
+            t.GetComponentInChildren<Text>().text = lang;
             t.group = languages.GetComponent<ToggleGroup>();
             typeof(TutorialControl).GetField("button" + lang).SetValue(tc, t.gameObject);
         }

@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return current != null; } }
-        public bool IsPlaying(string name) { return current != null && current.name == name; }
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)
         {

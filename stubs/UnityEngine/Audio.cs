@@ -28,7 +28,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public bool ignoreListenerPause;
         public float time;
         bool playing;

@@ -47,7 +47,7 @@ namespace UnityEngine
         public static void Frame(float dt = 1f / 60f)
         {
             frame++;
-            Time.unscaledDeltaTime = dt; Time.unscaledTime += dt;
+            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale; Time.time += Time.deltaTime; Time.timeSinceLevelLoad += Time.deltaTime;
             Time.frameCount = frame;
             CallStarts();
@@ -201,7 +201,6 @@ namespace UnityEngine
                 case WaitForSeconds s: return Time.time >= readyTime;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 case WaitForEndOfFrame _: case WaitForFixedUpdate _: return false;
                 default: return StandInPlayer.frame >= readyFrame;
             }
@@ -227,13 +226,6 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get { return true; } }
@@ -242,7 +234,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time, deltaTime, unscaledDeltaTime, unscaledTime, timeSinceLevelLoad, timeScale = 1f, fixedDeltaTime = 0.02f;
+        public static float time, deltaTime, unscaledDeltaTime, timeSinceLevelLoad, timeScale = 1f, fixedDeltaTime = 0.02f;
         public static int frameCount;
         static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
@@ -299,7 +291,6 @@ namespace UnityEngine.Events
     {
         internal List<(Object target, string method, Object argument)> calls = new List<(Object, string, Object)>();
         public void AddPersistentCall(Object target, string method, Object argument = null) { calls.Add((target, method, argument)); }
-        public int GetPersistentEventCount() { return calls.Count; }
         internal UnityEventBase CopyWith(Func<Object, Object> remap)
         {
             var copy = (UnityEventBase)MemberwiseClone();
@@ -324,7 +315,6 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
         internal override void ClearListeners() { listeners = new List<UnityAction>(); }
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { InvokeCalls(null, false); foreach (UnityAction a in listeners.ToList()) a(); }
     }
@@ -333,7 +323,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         internal override void ClearListeners() { listeners = new List<UnityAction<T0>>(); }
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { InvokeCalls(arg0, true); foreach (UnityAction<T0> a in listeners.ToList()) a(arg0); }
     }

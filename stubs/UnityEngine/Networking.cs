@@ -120,7 +120,6 @@ namespace UnityEngine.Networking
         float progress;
         Result outcome = Result.InProgress;
         string message;
-        long code;
 
         internal UnityWebRequest(string url, string method, DownloadHandler handler, WWWForm form = null)
         {
@@ -135,7 +134,6 @@ namespace UnityEngine.Networking
         public bool isDone { get { return Finish(); } }
         public Result result { get { return Finish() ? outcome : Result.InProgress; } }
         public string error { get { return Finish() ? message : null; } }
-        public long responseCode { get { return Finish() ? code : 0; } }
         public float downloadProgress { get { return Finish() ? 1f : Volatile.Read(ref progress); } }
 
         // Runs on a task so the frame goes on; done when the task ends.
@@ -152,8 +150,8 @@ namespace UnityEngine.Networking
             string cached = bundleVersion.HasValue ? Caching.CachedFile(url, bundleVersion.Value) : null;
             try
             {
-                if (cached != null && File.Exists(cached)) { Done(Result.Success, null, 200, File.ReadAllBytes(cached)); return; }
-                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) { Done(Result.Success, null, 200, File.ReadAllBytes(new Uri(url).LocalPath)); return; }
+                if (cached != null && File.Exists(cached)) { Done(Result.Success, null, File.ReadAllBytes(cached)); return; }
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) { Done(Result.Success, null, File.ReadAllBytes(new Uri(url).LocalPath)); return; }
 
                 var request = new HttpRequestMessage(new HttpMethod(method), Redirect(url));
                 if (form != null) request.Content = new FormUrlEncodedContent(form.fields);
@@ -172,22 +170,22 @@ namespace UnityEngine.Networking
                         }
                     }
                     int status = (int)response.StatusCode;
-                    if (status >= 400) { Done(Result.ProtocolError, "HTTP/1.1 " + status + " " + response.ReasonPhrase, status, body.ToArray()); return; }
+                    if (status >= 400) { Done(Result.ProtocolError, "HTTP/1.1 " + status + " " + response.ReasonPhrase, body.ToArray()); return; }
                     if (cached != null)
                     {
                         try { Directory.CreateDirectory(Path.GetDirectoryName(cached)); File.WriteAllBytes(cached, body.ToArray()); }
-                        catch (IOException) { Done(Result.DataProcessingError, "Unable to write data", status, null); return; }
+                        catch (IOException) { Done(Result.DataProcessingError, "Unable to write data", null); return; }
                     }
-                    Done(Result.Success, null, status, body.ToArray());
+                    Done(Result.Success, null, body.ToArray());
                 }
             }
-            catch (TaskCanceledException) when (!cancel.IsCancellationRequested) { Done(Result.ConnectionError, "Request timeout", 0, null); }
-            catch (Exception) { Done(Result.ConnectionError, "Cannot connect to destination host", 0, null); }
+            catch (TaskCanceledException) when (!cancel.IsCancellationRequested) { Done(Result.ConnectionError, "Request timeout", null); }
+            catch (Exception) { Done(Result.ConnectionError, "Cannot connect to destination host", null); }
         }
 
-        void Done(Result r, string text, long status, byte[] data)
+        void Done(Result r, string text, byte[] data)
         {
-            outcome = r; message = text; code = status; downloadHandler.data = data;
+            outcome = r; message = text; downloadHandler.data = data;
         }
 
         // Outcome taken over on the frame's thread once the task has ended (the bundle is loaded here, as Unity does).

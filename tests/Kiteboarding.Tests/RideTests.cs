@@ -1,6 +1,5 @@
 // Ride: the ride (J10), jumps and tricks (J11), screenshots (J12), the tutorial (J13), and the rules they rest on.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,20 +12,6 @@ public class RideTests
     const string Start = "wait 9;";
     const string Steer = "hold right;wait 0.6;release right;wait 2;";
     const string Jump = "hold space;wait 0.5;release space;";
-
-    static string Home(params string[] keyValues)
-    {
-        string home = Run.NewHome();
-        Directory.CreateDirectory(Run.Prefs(home));
-        File.WriteAllLines(Path.Combine(Run.Prefs(home), "prefs"), keyValues.Select(kv => kv.Replace('=', '\t')));
-        return home;
-    }
-
-    static Dictionary<string, string> Prefs(string home)
-    {
-        return File.ReadAllLines(Path.Combine(Run.Prefs(home), "prefs")).Select(l => l.Split('\t'))
-            .ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1]));
-    }
 
     // A language's text for a key, as the game shows it.
     static string Text(string key, string language = "English")
@@ -57,7 +42,7 @@ public class RideTests
     {
         string output = Run.Example(Start + "show;where Board;where Goal;where Rider;press c;wait 3;where Main Camera;where CameraPoint1;" + Steer
             + "where Board;where Rider;press p;where Rider;where Main Camera;hold left;wait 1;release left;where Main Camera;where Rider;"
-            + "press p;send Kite OnTriggerEnter Terrain0;wait 1;show", home: Home("ShowTutorial=0"));
+            + "press p;send Kite OnTriggerEnter Terrain0;wait 1;show", home: Run.HomeWith("ShowTutorial=0"));
         Assert.Contains("Scene Game", output);
         Assert.Contains("OverlayJumpText: " + Text("Jump"), output);
         float[][] board = Where(output, "Board"), rider = Where(output, "Rider"), camera = Where(output, "Main Camera");
@@ -79,7 +64,7 @@ public class RideTests
     public void J11_SpacePicksUpAJumpAndTThePickedTrickInTheAir()
     {
         string output = Run.Example(Start + Steer + "press t;show;" + Jump + "wait 0.2;where Rider;press t;wait 0.2;where AnimatedBoard;wait 2;show;where Rider",
-            home: Home("ShowTutorial=0"));
+            home: Run.HomeWith("ShowTutorial=0"));
         Assert.Equal("Back Roll", Lines(output, "TrickName").Single());
         Assert.True(Where(output, "Rider")[0][1] > 1.3f, "the rider is in the air");
         Assert.Single(Where(output, "AnimatedBoard"));
@@ -91,7 +76,7 @@ public class RideTests
     [Fact]
     public void J12_ScreenshotWhilePausedHidesTheInterfaceAndSavesAPng()
     {
-        string home = Home("ShowTutorial=0");
+        string home = Run.HomeWith("ShowTutorial=0");
         string output = Run.Example(Start + "press p;click CameraButton;show;wait 1;show", home: home);
         string[] shows = output.Split("Scene Game").Skip(1).ToArray();
         Assert.DoesNotContain("Label", shows[0]);
@@ -113,7 +98,7 @@ public class RideTests
         Assert.Contains("TutorialText: 1 / 4 " + Text("Completed"), output);
         Assert.Single(Where(output, "TutorialStep1"));
         Assert.Equal(Text("Try Again", "French"), Lines(output, "MessageText").Last());
-        var prefs = Prefs(home);
+        var prefs = Run.SavedPrefs(home);
         Assert.Equal("1", prefs["TutorialStep"]);
         Assert.Equal("1", prefs["ShowTutorial"]);
         Assert.Equal("1", prefs["Language"]);
@@ -123,7 +108,7 @@ public class RideTests
     [Fact]
     public void LockedCopyEndsTheRideAfterOneMinuteOfRidingNotOfPause()
     {
-        string output = Run.Example(Start + "press p;wait 5;press p;wait 57;show;wait 5;show", home: Home("ShowTutorial=0"));
+        string output = Run.Example(Start + "press p;wait 5;press p;wait 57;show;wait 5;show", home: Run.HomeWith("ShowTutorial=0"));
         string[] scenes = Regex.Matches(output, @"^Scene (\w+)", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(new[] { "Game", "About" }, scenes);
     }
@@ -134,11 +119,11 @@ public class RideTests
     [InlineData("Spot=0;TutorialStep=1", "spot0Passed", "0", null, false)]
     public void GoalMarksTheSpotPassedOnlyOutsideTheTutorial(string prefs, string flag, string passed, string message, bool timed)
     {
-        string home = Home(prefs.Split(';'));
+        string home = Run.HomeWith(prefs.Split(';'));
         string output = Run.Example(Start + "send kiteboard OnTriggerEnter Goal;wait 0.5;show", home: home);
         if (message != null) Assert.Equal(Text(message), Lines(output, "MessageText").Single());
         Assert.Equal(timed, output.Contains("\n" + Text("Time") + " 0:0"));
-        Assert.Equal(passed, Prefs(home)[flag]);
+        Assert.Equal(passed, Run.SavedPrefs(home)[flag]);
     }
 
     [Theory]
@@ -148,7 +133,7 @@ public class RideTests
     {
         string[] expected = names.Split(',');
         string presses = string.Concat(expected.Select(n => "press t;show;wait 1.1;"));
-        string output = Run.Example(Start + presses, home: Home("ShowTutorial=0", "Surfer=" + surfer, "maxPlayableLocation=" + maxLocation));
+        string output = Run.Example(Start + presses, home: Run.HomeWith("ShowTutorial=0", "Surfer=" + surfer, "maxPlayableLocation=" + maxLocation));
         Assert.Equal(expected, Lines(output, "TrickName"));
     }
 
@@ -157,7 +142,7 @@ public class RideTests
     [InlineData(5, true)]
     public void ObstacleWipesOutOnlyAfterTheFirstFourSeconds(float seconds, bool wipedOut)
     {
-        string output = Run.Example(Start + "wait " + seconds + ";send kiteboard OnTriggerEnter LongBar(Clone);wait 0.5;show", home: Home("ShowTutorial=0"));
+        string output = Run.Example(Start + "wait " + seconds + ";send kiteboard OnTriggerEnter LongBar(Clone);wait 0.5;show", home: Run.HomeWith("ShowTutorial=0"));
         Assert.Equal(wipedOut, output.Contains("Board Off"));
         Assert.Equal(wipedOut ? new[] { Text("Game Over") } : new string[0], Lines(output, "MessageText"));
     }
@@ -165,7 +150,7 @@ public class RideTests
     [Fact]
     public void TrickStillPlayingAtTheLandingWipesOut()
     {
-        string output = Run.Example(Start + Steer + Jump + "wait 0.7;press t;wait 2;show", home: Home("ShowTutorial=0"));
+        string output = Run.Example(Start + Steer + Jump + "wait 0.7;press t;wait 2;show", home: Run.HomeWith("ShowTutorial=0"));
         Assert.Contains("Board Off", output);
         Assert.Equal(Text("Game Over"), Lines(output, "MessageText").Last());
     }
@@ -173,11 +158,11 @@ public class RideTests
     [Fact]
     public void LastTutorialStepTurnsTheTutorialOff()
     {
-        string home = Home("TutorialStep=4");
+        string home = Run.HomeWith("TutorialStep=4");
         string output = Run.Example(Start + "show", home: home);
         Assert.Contains("Scene Tutorial", output);
         Assert.Contains("TutorialText: 4 / 4 " + Text("Completed"), output);
         Assert.Contains("buttonGameLabel: " + Text("Game"), output);
-        Assert.Equal("0", Prefs(home)["ShowTutorial"]);
+        Assert.Equal("0", Run.SavedPrefs(home)["ShowTutorial"]);
     }
 }

@@ -1,7 +1,9 @@
 // Runs the example as the user does: a fresh process, its own HOME, its own web stand-in (or none), typed commands.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,6 +12,22 @@ public static class Run
 {
     public static string NewHome() { return Directory.CreateTempSubdirectory("kitehome").FullName; }
     public static string Prefs(string home) { return Path.Combine(home, ".config/unity3d/quabeTix Games/Kiteboarding"); }
+
+    // A new HOME whose saved PlayerPrefs hold these "Key=Value" pairs, escaped as PlayerPrefs writes them.
+    public static string HomeWith(params string[] keyValues)
+    {
+        string home = NewHome();
+        Directory.CreateDirectory(Prefs(home));
+        File.WriteAllLines(Path.Combine(Prefs(home), "prefs"),
+            keyValues.Select(kv => kv.Split('=', 2)).Select(p => Uri.EscapeDataString(p[0]) + "\t" + Uri.EscapeDataString(p[1])));
+        return home;
+    }
+
+    public static Dictionary<string, string> SavedPrefs(string home)
+    {
+        return File.ReadAllLines(Path.Combine(Prefs(home), "prefs")).Select(l => l.Split('\t'))
+            .ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1]));
+    }
 
     // offline: every request goes to a closed port. home: reuse a HOME (saved settings, caches) from an earlier run.
     public static string Example(string commands, bool offline = false, string home = null)

@@ -2,20 +2,16 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class SceneryTests
 {
-    // Straight into Game (tutorial done) with these saved settings ("key\tvalue;..."); offline.
-    static string Ride(string commands, string prefs = "", string home = null)
+    // Straight into Game, offline; home (by default one with the tutorial done) holds the saved settings.
+    static string Ride(string commands, string home = null)
     {
-        home ??= Run.NewHome();
-        Directory.CreateDirectory(Run.Prefs(home));
-        File.WriteAllText(Path.Combine(Run.Prefs(home), "prefs"), ("ShowTutorial\t0;" + prefs).Replace(";", "\n"));
-        return Run.Example("wait 11;" + commands, true, home);
+        return Run.Example("wait 11;" + commands, true, home ?? Run.HomeWith("ShowTutorial=0"));
     }
 
     // Every "NAME at (x, y, z) angles (x, y, z)" line for NAME, as six numbers.
@@ -39,7 +35,7 @@ public class SceneryTests
     public void DialSetsHourClockHandsAndSeagulls()
     {
         string output = Ride("where HourHand;" + Mouse(9) + "send Dial OnPointerEnter;send Dial OnPointerDown;wait 0.1;where HourHand;"
-            + Mouse(9.5f) + "where MinuteHand;where Seagulls;" + Mouse(3) + "send Dial OnPointerUp;wait 3;where HourHand;where Seagulls", "TimeOfDay\t15");
+            + Mouse(9.5f) + "where MinuteHand;where Seagulls;" + Mouse(3) + "send Dial OnPointerUp;wait 3;where HourHand;where Seagulls", Run.HomeWith("ShowTutorial=0", "TimeOfDay=15"));
         List<float[]> hand = Where(output, "HourHand");
         Assert.InRange(hand[0][5], 269.5f, 270.5f);
         Assert.InRange(hand[1][5], 89.5f, 90.5f);
@@ -57,7 +53,7 @@ public class SceneryTests
     [InlineData(new[] { 3f, 0.5f, 11.5f }, true)]
     public void DialWrapsOverTwelveAndTwentyFourHours(float[] path, bool night)
     {
-        string output = Ride(Drag(path) + "wait 3;where Seagulls", "TimeOfDay\t15");
+        string output = Ride(Drag(path) + "wait 3;where Seagulls", Run.HomeWith("ShowTutorial=0", "TimeOfDay=15"));
         float y = Where(output, "Seagulls")[0][1];
         Assert.True(night ? y > 20f : y < 15f, "flock height " + y);
     }
@@ -65,11 +61,11 @@ public class SceneryTests
     [Fact]
     public void SceneryMovesAndReacts()
     {
-        string home = Run.NewHome();
+        string home = Run.HomeWith("ShowTutorial=0");
         string output = Ride("where Windmill;wait 1;where Windmill;where Buoy1;where SpikeCenter;where Seagull1;wait 0.5;where Seagull1;"
             + "send Door OnTriggerEnter Player;wait 3;where Door;"
             + "mouse 640 360;where Crate;send Crate OnMouseDown;mouse 740 400;wait 0.1;send Crate OnMouseUp;where Crate;mouse 100 100;wait 0.1;where Crate;"
-            + "hold left;wait 1;where OldBar;release left;wait 10;where DeepFish(Clone);click Test Rider", "", home);
+            + "hold left;wait 1;where OldBar;release left;wait 10;where DeepFish(Clone);click Test Rider", home);
         List<float[]> mill = Where(output, "Windmill");
         Assert.InRange((mill[1][4] - mill[0][4] + 360f) % 360f, 39f, 41f);
         Assert.Equal(0.3f, Where(output, "Buoy1")[0][1], 2);
@@ -82,7 +78,7 @@ public class SceneryTests
         Assert.Equal(crate[1], crate[2]);
         Assert.Equal(315f, Where(output, "OldBar")[0][5], 1);
         Assert.Single(Where(output, "DeepFish(Clone)"));
-        Assert.Contains("Surfer\t1", File.ReadAllText(Path.Combine(Run.Prefs(home), "prefs")));
+        Assert.Equal("1", Run.SavedPrefs(home)["Surfer"]);
     }
 
     [Theory]
@@ -90,7 +86,7 @@ public class SceneryTests
     [InlineData("1", "No active object or label 'Seagull1'")]
     public void SeagullsStayHomeInRelaxMode(string relax, string expected)
     {
-        Assert.Contains(expected, Ride("where Seagulls;where Seagull1", "RelaxMode\t" + relax));
+        Assert.Contains(expected, Ride("where Seagulls;where Seagull1", Run.HomeWith("ShowTutorial=0", "RelaxMode=" + relax)));
     }
 
     // The explosion's particles last 1 s and its sound 5 s: it stays until both have ended.

@@ -12,20 +12,6 @@ public class SettingsTests
 
     static string Times(int n, string command) { return string.Concat(Enumerable.Repeat(command + ";", n)); }
 
-    static Dictionary<string, string> Prefs(string home)
-    {
-        return File.ReadAllLines(Path.Combine(Run.Prefs(home), "prefs")).Select(l => l.Split('\t'))
-            .ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1]));
-    }
-
-    static string HomeWith(params string[] keyValues)
-    {
-        string home = Run.NewHome();
-        Directory.CreateDirectory(Run.Prefs(home));
-        File.WriteAllLines(Path.Combine(Run.Prefs(home), "prefs"), keyValues.Select(kv => kv.Replace('=', '\t')));
-        return home;
-    }
-
     // No exception thrown through the Settings scene's script, and the host did not stop.
     static void NoFault(string output)
     {
@@ -52,7 +38,7 @@ public class SettingsTests
         Assert.Contains("TextTimeOfDay: Time of Day 9:30", output);
         Assert.Contains("WindImage at (0.00, 0.00, 0.00) angles (0.00, 0.00, 120.00)", output);
         Assert.Contains("StartSpotImage at (0.00, 0.00, 0.00) angles (0.00, 0.00, 270.00)", output);
-        var prefs = Prefs(home);
+        var prefs = Run.SavedPrefs(home);
         var expected = new Dictionary<string, string> { ["Terrain"] = "1", ["Spot"] = "1", ["WindDirection"] = "30", ["TimeOfDay"] = "9.5",
             ["OceanWaves"] = "0.8", ["VolumeFX"] = "0.4", ["VolumeBG"] = "0.6", ["Surfer"] = "1", ["OutfitMale"] = "0", ["OutfitFemale"] = "1",
             ["Kite"] = "1", ["Bar"] = "1", ["Board"] = "1", ["Harness"] = "1", ["RelaxMode"] = "1", ["ShowInstructions"] = "0" };
@@ -72,7 +58,7 @@ public class SettingsTests
         Assert.Contains("TextLocationName: Verrouillé", shows[1]);
         Assert.Contains("TextLocationName: Locked", shows[2]);
         Assert.Contains("buttonSettingLabel: Settings", shows[2]);
-        Assert.Equal("10", Prefs(home)["Language"]);
+        Assert.Equal("10", Run.SavedPrefs(home)["Language"]);
         NoFault(output);
     }
 
@@ -88,7 +74,19 @@ public class SettingsTests
         Assert.Contains("TextTerrainName: Cape Bay", output);
         Assert.Equal(new[] { "Beach", "Point", "Beach", "South Spot" }, Locations(output).TakeLast(4));
         Assert.Contains("StartSpotImage at (0.00, 0.00, 0.00) angles (0.00, 0.00, 180.00)", output);
-        Assert.Equal("3", Prefs(home)["Kite"]);
+        Assert.Equal("3", Run.SavedPrefs(home)["Kite"]);
+        NoFault(output);
+    }
+
+    [Fact]
+    public void FailedLocationDownloadLeavesSettingsRefreshing()
+    {
+        string home = Run.NewHome();
+        Run.Example("wait 10;click buttonStore;wait 2", home: home);
+        string prefs = Path.Combine(Run.Prefs(home), "prefs");
+        File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith("ChickenLoop\t")).Append("ChickenLoop\t%7CTER1"));
+        string output = Run.Example(ToSettings + "click ButtonTerrain;show", offline: true, home: home);
+        Assert.Contains("TextTerrainName: Flat Lagoon", output);
         NoFault(output);
     }
 
@@ -116,18 +114,18 @@ public class SettingsTests
     [InlineData("0", "Locked", "0", "1")]
     public void NextLocationUnlocksOnlyWhenAllFourSpotsArePassed(string spot3, string location1, string maxPlayable, string spot0After)
     {
-        string home = HomeWith("maxPlayableLocation=0", "spot0Passed=1", "spot1Passed=1", "spot2Passed=1", "spot3Passed=" + spot3);
+        string home = Run.HomeWith("maxPlayableLocation=0", "spot0Passed=1", "spot1Passed=1", "spot2Passed=1", "spot3Passed=" + spot3);
         string output = Run.Example(ToSettings + "click ButtonTerrain;show", home: home);
         Assert.Equal(location1, Locations(output).Last());
-        Assert.Equal(maxPlayable, Prefs(home)["maxPlayableLocation"]);
-        Assert.Equal(spot0After, Prefs(home)["spot0Passed"]);
+        Assert.Equal(maxPlayable, Run.SavedPrefs(home)["maxPlayableLocation"]);
+        Assert.Equal(spot0After, Run.SavedPrefs(home)["spot0Passed"]);
     }
 
     // Earlier locations tick every spot; the newest unlocked one ticks only the spots passed.
     [Fact]
     public void TicksMarkEveryEarlierSpotButOnlyPassedSpotsOfTheNewest()
     {
-        string home = HomeWith("maxPlayableLocation=1", "spot1Passed=1");
+        string home = Run.HomeWith("maxPlayableLocation=1", "spot1Passed=1");
         string output = Run.Example(ToSettings + "show;click ButtonSpot;show;click ButtonTerrain;show;click ButtonSpot;show;click ButtonSpot;click ButtonSpot;show", home: home);
         Assert.Equal(new[] { "South Spot  ✓", "West Spot  ✓", "West Spot  ✓", "North Spot", "South Spot" }, Locations(output).TakeLast(5));
     }
@@ -141,7 +139,7 @@ public class SettingsTests
             + Times(3, "click ButtonKite") + Times(3, "click ButtonBoard") + Times(2, "click ButtonSurfer"), home: home);
         Assert.Contains("TextTerrainName: Home Beach", output.Substring(output.LastIndexOf("Scene Settings")));
         Assert.Equal("South Spot", Locations(output).Last());
-        var prefs = Prefs(home);
+        var prefs = Run.SavedPrefs(home);
         Assert.Equal(new[] { "0", "0", "0", "0" }, new[] { prefs["Terrain"], prefs["Kite"], prefs["Board"], prefs["Surfer"] });
     }
 }

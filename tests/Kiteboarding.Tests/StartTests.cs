@@ -8,18 +8,6 @@ using Xunit;
 
 public class StartTests
 {
-    // A HOME with saved preferences (key, value pairs), as the game's PlayerPrefs file keeps them.
-    static string Home(params string[] prefs)
-    {
-        string home = Run.NewHome();
-        Directory.CreateDirectory(Run.Prefs(home));
-        string lines = "";
-        for (int i = 0; i < prefs.Length; i += 2)
-            lines += Uri.EscapeDataString(prefs[i]) + "\t" + Uri.EscapeDataString(prefs[i + 1]) + "\n";
-        File.WriteAllText(Path.Combine(Run.Prefs(home), "prefs"), lines);
-        return home;
-    }
-    static string Prefs(string home) { return File.ReadAllText(Path.Combine(Run.Prefs(home), "prefs")); }
     static string Library(string home, string folder) { return Path.Combine(home, "Library/Application Support/quabeTix Games/Kiteboarding", folder); }
 
     [Theory]
@@ -27,18 +15,18 @@ public class StartTests
     [InlineData("0", "1", "Scene Game", "buttonGameLabel: Nouvelle partie")]
     public void StartLoadsSettingsThenTutorialOrGame(string showTutorial, string language, string scene, string label)
     {
-        string home = Home("ShowTutorial", showTutorial, "Language", language, "Runs", "4");
+        string home = Run.HomeWith("ShowTutorial=" + showTutorial, "Language=" + language, "Runs=4");
         string output = Run.Example("wait 3;show;wait 6;show", false, home);
         int splash = output.IndexOf("Scene Splash");
         Assert.True(splash >= 0 && output.IndexOf(scene) > splash, output);
         Assert.Contains(label, output);
-        Assert.Contains("Runs\t5", Prefs(home));
+        Assert.Equal("5", Run.SavedPrefs(home)["Runs"]);
     }
 
     [Fact]
     public void WrongKeyCodeIsRefusedWithoutAskingTheLicenceServer()
     {
-        string home = Home("Email", "rider@example.com", "KeyCode", "WRONG");
+        string home = Run.HomeWith("Email=rider@example.com", "KeyCode=WRONG");
         string output = Run.Example("wait 3;show", false, home);
         Assert.Contains("TextMessage: The e-mail or the key code is not valid.", output);
         Assert.DoesNotContain("POST /Kiteboarding/licence", output);
@@ -85,7 +73,7 @@ public class StartTests
         foreach (string scene in new[] { "Settings", "Store", "About", "Tutorial" })
             Assert.Contains("scene=" + scene + " event=Load Scene", output);
         Assert.Contains("Scene Tutorial", output);
-        Assert.Contains("TutorialStep\t0", Prefs(home));
+        Assert.Equal("0", Run.SavedPrefs(home)["TutorialStep"]);
     }
 
     // The game toggle clamps a locked local terrain to the last unlocked one; purchased locations (10 and up) stay.
@@ -94,9 +82,9 @@ public class StartTests
     [InlineData("12", "12")]
     public void GameToggleClampsLockedTerrain(string terrain, string saved)
     {
-        string home = Home("Terrain", terrain, "maxPlayableLocation", "2");
+        string home = Run.HomeWith("Terrain=" + terrain, "maxPlayableLocation=2");
         Run.Example("wait 8;click About;wait 1;click Tutorial;wait 1", false, home);
-        Assert.Contains("Terrain\t" + saved + "\n", Prefs(home));
+        Assert.Equal(saved, Run.SavedPrefs(home)["Terrain"]);
     }
 
     [Fact]
@@ -174,7 +162,7 @@ public class StartTests
     [Fact]
     public void RadioCachesTracksInvertedAndPlaysOfflineFromTheCache()
     {
-        string home = Home("VolumeBG", "0.8");
+        string home = Run.HomeWith("VolumeBG=0.8");
         Run.Example("wait 60", false, home);
         string songs = Library(home, "Songs");
         Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "www/audio/kitesongs.txt")), File.ReadAllText(Path.Combine(songs, "songs.txt")));

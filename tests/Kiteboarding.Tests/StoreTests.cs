@@ -1,5 +1,6 @@
 // Store: browse (J6), get or update an item (J7), buy a paid item (J8), and the rules they rest on.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,22 +13,6 @@ using Xunit;
 public class StoreTests
 {
     const string ToStore = "wait 12;click buttonStore;wait 4;";
-
-    static string Purchased(string home)
-    {
-        string prefs = File.ReadAllText(Path.Combine(Run.Prefs(home), "prefs"));
-        Match m = Regex.Match(prefs, @"^ChickenLoop\t(.*)$", RegexOptions.Multiline);
-        return m.Success ? Uri.UnescapeDataString(m.Groups[1].Value) : "";
-    }
-
-    // A HOME whose saved preferences hold these key, value pairs.
-    static string HomeWith(params string[] pairs)
-    {
-        string home = Run.NewHome();
-        Directory.CreateDirectory(Run.Prefs(home));
-        File.WriteAllLines(Path.Combine(Run.Prefs(home), "prefs"), pairs.Chunk(2).Select(p => p[0] + "\t" + Uri.EscapeDataString(p[1])));
-        return home;
-    }
 
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
@@ -57,7 +42,7 @@ public class StoreTests
         string home = Run.NewHome();
         string output = Run.Example(ToStore + "click Cape Bay;wait 4;show", home: home);
         Assert.Contains("GetAssetBundle terrains.capebay", output);
-        Assert.Equal("|TER1", Purchased(home));
+        Assert.Equal("|TER1", Run.SavedPrefs(home)["ChickenLoop"]);
         Assert.Contains("Status: Installed", output);
         NoStoreFault(output);
     }
@@ -136,7 +121,15 @@ public class StoreTests
         Assert.Equal(1, Count(output, "There was an error with PayPal. Please try again with Stripe."));
         Assert.Equal(2, Count(output, "OnUnlock False"));
         Assert.DoesNotContain("registerItem", output);
-        Assert.DoesNotContain("TER2", Purchased(home));
+        Assert.DoesNotContain("TER2", Run.SavedPrefs(home).GetValueOrDefault("ChickenLoop", ""));
+        NoStoreFault(output);
+    }
+
+    [Fact]
+    public void ProcessorSwitchWithNoPendingOrderOpensNone()
+    {
+        string output = Run.Example(ToStore + "click PayPal;wait 1;click Stripe;wait 1");
+        Assert.DoesNotContain("Order window", output);
         NoStoreFault(output);
     }
 
@@ -144,19 +137,19 @@ public class StoreTests
     public void PurchasedItemNotCachedShowsUpdateAndUpdatesOnce()
     {
         string list = File.ReadAllText(Path.Combine(WebStandIn.DefaultRoot, "Kiteboarding/Store/items.txt"));
-        string home = HomeWith("StoreItems", list, "ChickenLoop", "|TER1");
+        string home = Run.HomeWith("StoreItems=" + list, "ChickenLoop=|TER1");
         string output = Run.Example(ToStore + "show;click Cape Bay;wait 4;show;click Cape Bay;wait 1", home: home);
         Assert.Contains("Status: Update", output);
         Assert.Contains("Status: Installed", output);
         Assert.Equal(1, Count(output, "GetAssetBundle terrains.capebay"));
-        Assert.Equal("|TER1", Purchased(home));
+        Assert.Equal("|TER1", Run.SavedPrefs(home)["ChickenLoop"]);
         NoStoreFault(output);
     }
 
     [Fact]
     public void ItemTextsFollowTheLoadedLanguage()
     {
-        string output = Run.Example(ToStore + "show", home: HomeWith("Language", "1"));
+        string output = Run.Example(ToStore + "show", home: Run.HomeWith("Language=1"));
         Assert.Contains("Description: Un cap de sable avec une plage et une pointe.", output);
     }
 
