@@ -32,7 +32,7 @@ public class StoreTests
         Assert.Contains("Price: Free", output);
         Assert.Contains("Price: US $2.99", output);
         Assert.Contains("StoreInfo: Get new locations", output);
-        Assert.Contains("OpenURL https://www.quabetix.com/Kiteboarding", output);
+        Assert.Contains("OpenURL https://www.kiteshop.example/Kiteboarding", output);
         NoStoreFault(output);
     }
 
