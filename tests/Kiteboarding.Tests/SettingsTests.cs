@@ -59,6 +59,8 @@ public class SettingsTests
         Assert.Contains("TextLocationName: Locked", shows[2]);
         Assert.Contains("buttonSettingLabel: Settings", shows[2]);
         Assert.Equal("10", Run.SavedPrefs(home)["Language"]);
+        LanguageManager.loadedLang = 10; var label = new UnityEngine.GameObject("label").AddComponent<UnityEngine.UI.Text>(); HelperUI.TextControl(label, "x"); LanguageManager.loadedLang = 0;
+        Assert.Equal(UnityEngine.TextAnchor.MiddleRight, label.alignment);
         NoFault(output);
     }
 
@@ -67,14 +69,18 @@ public class SettingsTests
     public void J5_PurchasedLocationAndKiteJoinTheChoices()
     {
         string home = Run.NewHome();
-        string output = Run.Example("wait 10;click buttonStore;wait 2;click Sunset Kite;wait 1;click Cape Bay;wait 1;click buttonSetting;wait 2;"
+        string output = Run.Example("wait 10;click buttonStore;wait 2;click Sunset Kite;wait 1;click Cape Bay;wait 1;click Front Roll;wait 1;click buttonSetting;wait 2;"
             + Times(3, "click ButtonSpot") + Times(10, "click ButtonTerrain") + "show;click ButtonSpot;show;where StartSpotImage;click ButtonSpot;show;"
-            + "click ButtonTerrain;show;" + Times(3, "click ButtonKite"), home: home);
+            + "click ButtonTerrain;show;" + Times(3, "click ButtonKite") + Times(10, "click ButtonTerrain") + "click ButtonSpot;click buttonGame;wait 3;where 2Point;where 0Beach", home: home);
         Assert.Contains("Kite kites.sunset", output);
         Assert.Contains("TextTerrainName: Cape Bay", output);
         Assert.Equal(new[] { "Beach", "Point", "Beach", "South Spot" }, Locations(output).TakeLast(4));
         Assert.Contains("StartSpotImage at (0.00, 0.00, 0.00) angles (0.00, 0.00, 180.00)", output);
         Assert.Equal("3", Run.SavedPrefs(home)["Kite"]);
+        Assert.Contains("2Point at", output);
+        Assert.Contains("No active object or label '0Beach'", output);
+        Assert.Contains("Trick tricks.FrontRoll", output);
+        Assert.DoesNotMatch(@"at (SwapMaterials|LoadTerrain|AnimatedTricks)\.", output);
         NoFault(output);
     }
 
@@ -136,10 +142,12 @@ public class SettingsTests
     {
         string home = Run.NewHome();
         string output = Run.Example(ToSettings + Times(10, "click ButtonTerrain") + Times(4, "click ButtonSpot") + "show;"
-            + Times(3, "click ButtonKite") + Times(3, "click ButtonBoard") + Times(2, "click ButtonSurfer"), home: home);
+            + Times(3, "click ButtonKite") + Times(3, "click ButtonBoard") + Times(3, "click ButtonBar") + Times(3, "click ButtonHarness")
+            + Times(3, "click ButtonOutfit") + "click ButtonSurfer;" + Times(3, "click ButtonOutfit") + "click ButtonSurfer", home: home);
         Assert.Contains("TextTerrainName: Home Beach", output.Substring(output.LastIndexOf("Scene Settings")));
         Assert.Equal("South Spot", Locations(output).Last());
         var prefs = Run.SavedPrefs(home);
         Assert.Equal(new[] { "0", "0", "0", "0" }, new[] { prefs["Terrain"], prefs["Kite"], prefs["Board"], prefs["Surfer"] });
+        Assert.Equal(new[] { "0", "0", "0", "0" }, new[] { prefs["Bar"], prefs["Harness"], prefs["OutfitMale"], prefs["OutfitFemale"] });
     }
 }

@@ -114,6 +114,7 @@ public class StartTests
             StandInPlayer.LoadScene("About");
             Host.Wait(0.1f);
             Assert.True(UIAbout.unlocked);
+            var knob = GameObject.Find("scrollbarVertical").GetComponent<UnityEngine.UI.Scrollbar>(); knob.value = 0.5f; Assert.Equal(0.3f, knob.size);
             int koins = UIAbout.koins;
             Host.Click("ButtonSessions");
             Host.Click("ButtonBuy");

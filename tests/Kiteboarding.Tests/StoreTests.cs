@@ -85,7 +85,7 @@ public class StoreTests
     public void J8_BuyPaidItemRecordsAndRegistersThePurchase(string processor)
     {
         string order = null;
-        string output = InStore(store => { }, () =>
+        string output = InStore(store => store.downloading.fillAmount = 0f, () =>
         {
             Host.Click(processor);
             order = StandInClient.NextOrderIdForTest;
@@ -98,6 +98,7 @@ public class StoreTests
         Assert.Contains("GetAssetBundle terrains.coralreef", output);
         Assert.Contains("POST /Kiteboarding/Store/registerItem.php", output);
         Assert.Contains("order=" + processor + " " + order + " item=TER2 title=Coral Reef email=rider@example.com", output);
+        Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<UIStore>().downloading.fillAmount);
         Assert.DoesNotContain("There was an error", output);
         NoStoreFault(output);
     }
@@ -109,6 +110,7 @@ public class StoreTests
         Text paid = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == "Coral Reef");
         Assert.False(paid.GetComponentInParent<Button>().interactable);
         Assert.Equal("", paid.transform.parent.Find("Price").GetComponent<Text>().text);
+        Assert.NotNull(GameObject.Find("Banner").GetComponent<Image>().sprite);
     }
 
     [Fact]
