@@ -55,6 +55,8 @@ public static partial class Scenes
     }
     public static AudioClip Clip(string name, float length = 1f) { return new AudioClip(name, length); }
     public static Material Mat(string name) { return new Material(name); }
+    // The built-in materials of one kind of gear, the same in Settings and the rides: Kite0..Kite2 and so on.
+    public static Material[] Gear(string name) { return Many(3, i => Mat(name + i)); }
     public static T[] Many<T>(int count, Func<int, T> make) { return Enumerable.Range(0, count).Select(make).ToArray(); }
     public static GameObject Prefab(GameObject go) { StandInPlayer.MakePrefab(go); return go; }
 }

@@ -187,12 +187,12 @@ public static partial class Scenes
         swap.harnessFemale = female.rider.transform.Find("pelvis/spine_01/Harness").GetComponent<MeshRenderer>();
         swap.maleSurferMesh = male.rider.GetComponent<SkinnedMeshRenderer>();
         swap.femaleSurferMesh = female.rider.GetComponent<SkinnedMeshRenderer>();
-        swap.kiteMaterials = Many(3, i => Mat("Kite" + i));
-        swap.barMaterials = Many(3, i => Mat("Bar" + i));
-        swap.boardMaterials = Many(3, i => Mat("Board" + i));
-        swap.harnessMaterials = Many(3, i => Mat("Harness" + i));
-        swap.maleSurferMaterials = Many(3, i => Mat("SuitMale" + i));
-        swap.femaleSurferMaterials = Many(3, i => Mat("SuitFemale" + i));
+        swap.kiteMaterials = Gear("Kite");
+        swap.barMaterials = Gear("Bar");
+        swap.boardMaterials = Gear("Board");
+        swap.harnessMaterials = Gear("Harness");
+        swap.maleSurferMaterials = Gear("SuitMale");
+        swap.femaleSurferMaterials = Gear("SuitFemale");
 
         if (tutorial) TutorialCourse(course, floats);
         return cam;

@@ -23,12 +23,12 @@ public static partial class Scenes
         ui.barDepower = Add<MeshRenderer>("PreviewDepower", ui.barMesh.transform);
         ui.boardMesh = Add<MeshRenderer>("PreviewBoard", rider);
         ui.harnessMesh = Add<MeshRenderer>("PreviewHarness", rider);
-        ui.maleSurferMaterials = Many(3, i => Mat("SuitMale" + i));
-        ui.femaleSurferMaterials = Many(3, i => Mat("SuitFemale" + i));
-        ui.kiteMaterials = Many(3, i => Mat("Kite" + i));
-        ui.barMaterials = Many(3, i => Mat("Bar" + i));
-        ui.boardMaterials = Many(3, i => Mat("Board" + i));
-        ui.harnessMaterials = Many(3, i => Mat("Harness" + i));
+        ui.maleSurferMaterials = Gear("SuitMale");
+        ui.femaleSurferMaterials = Gear("SuitFemale");
+        ui.kiteMaterials = Gear("Kite");
+        ui.barMaterials = Gear("Bar");
+        ui.boardMaterials = Gear("Board");
+        ui.harnessMaterials = Gear("Harness");
 
         // Downloaded locations go under the map just before its last two children (start spot and wind marks).
         Transform map = UI("Map", canvas).transform;
