@@ -94,6 +94,7 @@ public static class Host
     {
         GameObject go = Need(name);
         if (go.GetComponent<Slider>() != null) go.GetComponent<Slider>().value = float.Parse(value, CultureInfo.InvariantCulture);
+        else if (go.GetComponent<Scrollbar>() != null) go.GetComponent<Scrollbar>().value = float.Parse(value, CultureInfo.InvariantCulture);
         else go.GetComponent<Toggle>().isOn = bool.Parse(value);
         Wait(0);
     }
@@ -111,6 +112,7 @@ public static class Host
     public static string Show()
     {
         return "Scene " + SceneManager.GetActiveScene().name + "\n"
-            + string.Join("\n", Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text));
+            + string.Join("\n", Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text))
+            + string.Concat(Object.FindObjectsOfType<Scrollbar>().Select(b => "\n" + b.name + ": size " + b.size.ToString(CultureInfo.InvariantCulture)));
     }
 }

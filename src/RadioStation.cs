@@ -154,7 +154,7 @@ public class RadioStation : MonoBehaviour {
 		if (urlsongs.result == UnityWebRequest.Result.ConnectionError || urlsongs.result == UnityWebRequest.Result.ProtocolError) {
             status = "failed";            
 			urlsongs.Dispose();
-			yield return null;
+			yield break;
 		} else {
 			theurl = urlsongs.downloadHandler.text;
 		}

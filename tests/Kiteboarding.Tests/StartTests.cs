@@ -67,12 +67,13 @@ public class StartTests
     {
         string home = Run.NewHome();
         string output = Run.Example("wait 9;where Menu;press m;wait 1;where Menu;press m;wait 1;where Menu;mouse 640 800;wait 1;where Menu;mouse 640 300;"
-            + "click Settings;wait 1;click Store;wait 1;click About;wait 1;click Tutorial;wait 1;show", false, home);
+            + "click Settings;wait 1;click Store;wait 1;click About;wait 1;click Tutorial;wait 1;set scrollbarVertical 0.5;show", false, home);
         string[] heights = output.Split('\n').Where(l => l.StartsWith("Menu at")).Select(l => l.Split(',')[1].Trim()).ToArray();
         Assert.Equal(new[] { "48.00", "0.00", "48.00", "0.00" }, heights);
         foreach (string scene in new[] { "Settings", "Store", "About", "Tutorial" })
             Assert.Contains("scene=" + scene + " event=Load Scene", output);
         Assert.Contains("Scene Tutorial", output);
+        Assert.Contains("scrollbarVertical: size 0.3", output);
         Assert.Equal("0", Run.SavedPrefs(home)["TutorialStep"]);
     }
 
@@ -114,7 +115,6 @@ public class StartTests
             StandInPlayer.LoadScene("About");
             Host.Wait(0.1f);
             Assert.True(UIAbout.unlocked);
-            var knob = GameObject.Find("scrollbarVertical").GetComponent<UnityEngine.UI.Scrollbar>(); knob.value = 0.5f; Assert.Equal(0.3f, knob.size);
             int koins = UIAbout.koins;
             Host.Click("ButtonSessions");
             Host.Click("ButtonBuy");
@@ -176,8 +176,11 @@ public class StartTests
             Assert.All(cached, b => Assert.Equal(0xFF, b));
         }
 
-        string output = Run.Example("wait 15", true, home);
-        Assert.Contains("file://" + songs + "/", output);
+        // With the server down the radio plays one cached track, then goes on to another.
+        string output = Run.Example("wait 45", true, home);
+        var played = output.Split('\n').Where(l => l.StartsWith("file://" + songs + "/")).Distinct();
+        Assert.True(played.Count() >= 2, output);
+        Assert.DoesNotContain("at RadioStation.", output);
         Assert.False(File.Exists(Path.Combine(songs, "Temp.mp3")));
     }
 }
