@@ -61,7 +61,7 @@ public class TutorialControl : MonoBehaviour
 			floats.SetActive(true);
 		}
 
-		if(CameraControl.gameOver)
+		if(CameraControl.gameOver && UISettings.showTutorial)
 		{
 			if(CameraControl.goalReached)
 			{

@@ -88,19 +88,26 @@ public class RideTests
     }
 
     [Fact]
-    public void J13_TutorialGoalStartsTheNextStepWithItsFloats()
+    public void J13_TutorialGoalStartsTheNextStepWithItsFloatsUntilTheLastStepEndsTheTutorial()
     {
         string home = Run.NewHome();
-        string output = Run.Example(Start + "show;where TutorialStep0;send kiteboard OnTriggerEnter Goal;wait 1;show;where TutorialStep1;"
-            + "click ButtonFrench;send Kite OnTriggerEnter Terrain0;wait 1;show", home: home);
+        const string Goal = "send kiteboard OnTriggerEnter Goal;wait 0.5;";
+        string output = Run.Example(Start + "show;where TutorialStep0;" + Goal + "show;where TutorialStep1;"
+            + "click ButtonFrench;send Kite OnTriggerEnter Terrain0;wait 1;show;click buttonSetting;wait 1;click buttonGame;wait 1;"
+            + Goal + Goal + Goal + "show;" + Goal + "show;where TutorialStep4", home: home);
         Assert.Contains("Scene Tutorial", output);
         Assert.Single(Where(output, "TutorialStep0"));
         Assert.Contains("TutorialText: 1 / 4 " + Text("Completed"), output);
         Assert.Single(Where(output, "TutorialStep1"));
-        Assert.Equal(Text("Try Again", "French"), Lines(output, "MessageText").Last());
+        Assert.Contains(Text("Try Again", "French"), Lines(output, "MessageText"));
+        Assert.Contains("TutorialText: 4 / 4 " + Text("Completed", "French"), output);
+        Assert.Equal(Text("Game", "French"), Lines(output, "buttonGameLabel").Last());
+        Assert.Equal(Text("Goal Reached", "French"), Lines(output, "MessageText").Last());
+        Assert.Contains("\n" + Text("Time", "French") + " 0:", output);
+        Assert.Single(Where(output, "TutorialStep4"));
         var prefs = Run.SavedPrefs(home);
-        Assert.Equal("1", prefs["TutorialStep"]);
-        Assert.Equal("1", prefs["ShowTutorial"]);
+        Assert.Equal("4", prefs["TutorialStep"]);
+        Assert.Equal("0", prefs["ShowTutorial"]);
         Assert.Equal("1", prefs["Language"]);
         NoFault(output);
     }
@@ -153,16 +160,5 @@ public class RideTests
         string output = Run.Example(Start + Steer + Jump + "wait 0.7;press t;wait 2;show", home: Run.HomeWith("ShowTutorial=0"));
         Assert.Contains("Board Off", output);
         Assert.Equal(Text("Game Over"), Lines(output, "MessageText").Last());
-    }
-
-    [Fact]
-    public void LastTutorialStepTurnsTheTutorialOff()
-    {
-        string home = Run.HomeWith("TutorialStep=4");
-        string output = Run.Example(Start + "show", home: home);
-        Assert.Contains("Scene Tutorial", output);
-        Assert.Contains("TutorialText: 4 / 4 " + Text("Completed"), output);
-        Assert.Contains("buttonGameLabel: " + Text("Game"), output);
-        Assert.Equal("0", Run.SavedPrefs(home)["ShowTutorial"]);
     }
 }
