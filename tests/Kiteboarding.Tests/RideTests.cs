@@ -99,10 +99,9 @@ public class RideTests
         Assert.Single(Where(output, "TutorialStep0"));
         Assert.Contains("TutorialText: 1 / 4 " + Text("Completed"), output);
         Assert.Single(Where(output, "TutorialStep1"));
-        Assert.Contains(Text("Try Again", "French"), Lines(output, "MessageText"));
+        Assert.Equal(new[] { Text("Try Again", "French"), Text("Goal Reached", "French") }, Lines(output, "MessageText"));
         Assert.Contains("TutorialText: 4 / 4 " + Text("Completed", "French"), output);
         Assert.Equal(Text("Game", "French"), Lines(output, "buttonGameLabel").Last());
-        Assert.Equal(Text("Goal Reached", "French"), Lines(output, "MessageText").Last());
         Assert.Contains("\n" + Text("Time", "French") + " 0:", output);
         Assert.Single(Where(output, "TutorialStep4"));
         var prefs = Run.SavedPrefs(home);
