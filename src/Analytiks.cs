@@ -130,11 +130,9 @@ public class Analytiks : MonoBehaviour
 			// field.
 			string hash = Md5.Md5Sum(SystemInfo.deviceUniqueIdentifier + "YOUR_HASH_SALT");
 
-			// Local offset from UTC, taken from the TimeSpan text, padded with a dot when both clock
-			// reads fall in the same tick and it has no fraction. "02:00:00.0000010" cut to 9
-			// characters is "02:00:00.", and the trailing dot is dropped. "-05:00:00.0000010"
-			// gives "-05:00:00" as it is.
-			string timeZoneDevice = (System.DateTime.Now - System.DateTime.UtcNow).ToString().PadRight(9, '.').Substring(0,9);
+			// Local offset from UTC, taken from the TimeSpan text, padded with a dot to 9
+			// characters. "02:00:00." has the trailing dot dropped; "-05:00:00" stays as it is.
+			string timeZoneDevice = System.TimeZoneInfo.Local.GetUtcOffset(System.DateTime.Now).ToString().PadRight(9, '.').Substring(0,9);
 			if(timeZoneDevice[8] == '.')
 			{
 				timeZoneDevice = timeZoneDevice.Substring(0,8);
@@ -220,11 +218,11 @@ public class Analytiks : MonoBehaviour
 			theplatform = "Android";
 		}
 
-		// The date and time fields are cut by position from the current culture's
+		// The date and time fields are cut by position from the invariant culture's
 		// DateTime.ToString text. The first ten characters are the date, then one separator, then
 		// eight characters of time.
-		logDate = System.DateTime.Now.ToString();
-		timeZone = (System.DateTime.Now - System.DateTime.UtcNow).ToString().PadRight(9, '.').Substring(0,9);
+		logDate = System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		timeZone = System.TimeZoneInfo.Local.GetUtcOffset(System.DateTime.Now).ToString().PadRight(9, '.').Substring(0,9);
 		
 		if(timeZone[8] == '.')
 		{

@@ -342,6 +342,7 @@ public class AnimatedTricks : MonoBehaviour
 			Debug.Log("ERROR" + www.error);
 			if(www.error == "Unable to write data" && retry == false)
 			{
+				www.Dispose();
 				StartCoroutine(GetAssetBundle(packageName, name, version, crc, true));
 				yield break;
 			}
@@ -386,6 +387,7 @@ public class AnimatedTricks : MonoBehaviour
 			clipTrick.AddClip(clip, clip.name);
 		}
 		
+		www.Dispose();
 		loadingBundle = false;
 	}
 }

@@ -148,7 +148,7 @@ public class BarControl : MonoBehaviour
         {
             // si no se esta girando, internamente girar un poquito hacia el wind para compensar
             Vector3 b1 = kiteRight.position - kiteRight.parent.position;
-            Vector3 wypnt = wind.position;
+            Vector3 wypnt = wind.position - wind.parent.position;
             // With no steering input, the kite yaws slowly so its right axis heads toward 90
             // degrees from the wind, and the sign depends on whether the kite faces into the wind.
             float rot1 = Vector3.Angle(b1, wypnt) - 90.0f;

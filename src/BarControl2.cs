@@ -93,6 +93,7 @@ public class BarControl2 : MonoBehaviour
         liftOff = false;
         brakingAccel = 1;
         vertVel = 0;
+        playOnce = false;
 
         idle = true;
     }
@@ -151,11 +152,11 @@ public class BarControl2 : MonoBehaviour
             Vector3 lt = center.InverseTransformPoint(leftTip.position);
             // If the value under the root turns negative, Sqrt returns NaN, and the try/catch
             // around the transform assignment is meant to absorb that.
-            float newY = lt.y - Mathf.Sqrt(kiteHeigt2 - Mathf.Pow(lt.x, 2) - lt.z);
+            float newY = lt.y - Mathf.Sqrt(kiteHeigt2 - Mathf.Pow(lt.x, 2) - Mathf.Pow(lt.z, 2));
             L2 = new Vector3(L2.x, newY, L2.z);
 
             Vector3 rt = center.InverseTransformPoint(rightTip.position);
-            float newY2 = rt.y - Mathf.Sqrt(kiteHeigt2 - Mathf.Pow(rt.x, 2) - rt.z);
+            float newY2 = rt.y - Mathf.Sqrt(kiteHeigt2 - Mathf.Pow(rt.x, 2) - Mathf.Pow(rt.z, 2));
             R2 = new Vector3(R2.x, newY2, R2.z);
 
             Vector3 dif = L2 - R2;

@@ -120,6 +120,11 @@ public class BoardCollission : MonoBehaviour {
 		foreach (FieldInfo field in fields) {
 			field.SetValue(copy, field.GetValue(original));
 		}
+		// The joint's settings (anchors, axes, limits) are properties of the engine's types.
+		foreach (PropertyInfo property in type.GetProperties()) {
+			if (property.CanWrite && property.DeclaringType.IsSubclassOf(typeof(Component)))
+				property.SetValue(copy, property.GetValue(original));
+		}
 		return copy as T;
 	}
 

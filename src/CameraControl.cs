@@ -236,7 +236,7 @@ public class CameraControl : MonoBehaviour
             goalReached = true;
         }
 
-        if (Input.GetKeyDown("m") || (Pressable)gamepad.start)
+        if (Input.GetKeyDown("m") || gamepad.start.justPressed)
         {
             // m or start toggles menu auto-hide and sets menuTimer to 5.
             UINavigation.menuTimer = 5f;
@@ -332,7 +332,7 @@ public class CameraControl : MonoBehaviour
 
             if (Physics.Raycast(transform.position + Vector3.up * 10, -Vector3.up, out hit, 100) ){
 
-                    if(transform.position.y + 10 - hit.distance < hit.point.y)
+                    if(transform.position.y < hit.point.y)
                         transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x, transform.position.y + 11 - hit.distance, transform.position.z), Time.deltaTime * 2);
                 }
 

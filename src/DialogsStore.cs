@@ -41,7 +41,8 @@ public class DialogsStore : MonoBehaviour
         {
             gameObject.SetActive(true);
 
-            infoButton.SetActive(false);
+            if (infoButton)
+                infoButton.SetActive(false);
         }
 
 

@@ -22,6 +22,7 @@ public class RadialSlider : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
 	public void OnPointerEnter(PointerEventData eventData)
     {
+        StopCoroutine("TrackPointer");
         StartCoroutine("TrackPointer");
     }
 

@@ -101,9 +101,9 @@ public class RadioStation : MonoBehaviour {
 		if (status == "failed" || Time.time-starttime>=10*Time.timeScale) {
 			offline = true;
 		}
-		// Only local-area reachability counts as online. This assignment replaces whatever the
-		// fetch check above decided.
-		if (Application.internetReachability!=NetworkReachability.ReachableViaLocalAreaNetwork) {
+		// Only local-area reachability counts as online, and only when the fetch check above
+		// succeeded.
+		if (offline || Application.internetReachability!=NetworkReachability.ReachableViaLocalAreaNetwork) {
 			offline = true;
 		}
 		else {
@@ -191,19 +191,20 @@ public class RadioStation : MonoBehaviour {
 				UnityWebRequest localsongs = UnityWebRequest.Get ("file://" + songspath + separator + "songs.txt");
 				yield return localsongs.SendWebRequest();
 				songs = localsongs.downloadHandler.text;
+				localsongs.Dispose();
 				// Fewer than three files in the song folder counts as failure.
 				if (System.IO.Directory.GetFiles (songspath).Length < 3) {
 					status = "failed";
-					localsongs.Dispose();
-					yield return null;
+					yield break;
 				}
 			} else {
 				status = "failed";
-				www.Dispose();
-				yield return null;
+				if (www != null)
+					www.Dispose();
+				yield break;
 			}
 		}
-		string[] songlist = songs.Split('\n');
+		string[] songlist = songs.Split('\n', StringSplitOptions.RemoveEmptyEntries);
 		string songline = songlist[UnityEngine.Random.Range(0, songlist.Length)];
 		string[] songinfo = songline.Split(',');
 		// Spaces are stripped from the number to form the file name, e.g. " 12" becomes "12.mp3".
@@ -219,13 +220,14 @@ public class RadioStation : MonoBehaviour {
 		}
 		playedSongs.Add (songline);
 		// When every line has been played, the history clears so tracks can repeat. For example,
-		// with a 5-line list it clears after the fifth add.
-		if (songlist.Length == playedSongs.Count) {
+		// with a 5-line list it clears after the fifth add. Offline, every cached track (the
+		// folder's files but songs.txt) is enough.
+		if (songlist.Length == playedSongs.Count || (offline && playedSongs.Count == System.IO.Directory.GetFiles (songspath).Length - 1)) {
 			playedSongs.Clear ();
 		}
 		song = songinfo[0];
-		if (songinfo.Length < 2) {
-			yield return null;
+		if (songinfo.Length < 3) {
+			yield break;
 		}
 		tduration = int.Parse (songinfo[2]);
 		AudioType audioType = ext == ".mp3" ? AudioType.MPEG : AudioType.OGGVORBIS;

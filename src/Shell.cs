@@ -25,8 +25,10 @@ public class Shell  {
  * Create a shell command, and return the output. Just put in the command and arguments. 
 */
 	public static string shell(string filename, string arguments){
-		Process p = shellp (filename, arguments);
-		// Output is read to the end before WaitForExit, so a full pipe cannot block the wait.
+		using Process p = shellp (filename, arguments);
+		// The error stream is drained alongside, and output is read to the end before WaitForExit,
+		// so a full pipe cannot block the wait.
+		p.StandardError.ReadToEndAsync ();
 		string result = p.StandardOutput.ReadToEnd ();
 		p.WaitForExit ();
 		return result;

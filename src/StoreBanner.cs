@@ -38,6 +38,7 @@ public class StoreBanner : MonoBehaviour
             // The pivot (0, 0) anchors the sprite at its bottom-left corner.
             imageToUpdate.sprite = Sprite.Create(myTexture as Texture2D, new Rect(0, 0, myTexture.width, myTexture.height), new Vector2(0, 0));
         }
+        www.Dispose();
     }
 
 
@@ -52,6 +53,7 @@ public class StoreBanner : MonoBehaviour
             // On failure the default link set in the field is kept.
             myURL = www.downloadHandler.text;
         }
+        www.Dispose();
     }
 
     public void GoToURL()

@@ -155,9 +155,19 @@ public class SwapMaterials : MonoBehaviour
 			// Retries once; the retry sets loadingBundle again and clears it itself, so this run
 			// stops here without clearing it.
 			if(www.error == "Unable to write data" & !retry){
+				www.Dispose();
 				StartCoroutine(GetAssetBundle(type, packageName, name, version, crc, true));
 				yield break;
 				}
+
+			// A package that failed keeps its place, empty, so the packages after it keep their
+			// indexes and the saved selections stay inside the arrays.
+			if(type == "Kite") System.Array.Resize(ref kiteMaterials, kiteMaterials.Length + 1);
+			if(type == "Bar") System.Array.Resize(ref barMaterials, barMaterials.Length + 1);
+			if(type == "Board") System.Array.Resize(ref boardMaterials, boardMaterials.Length + 1);
+			if(type == "Harness") System.Array.Resize(ref harnessMaterials, harnessMaterials.Length + 1);
+			if(type == "SuitMale") System.Array.Resize(ref maleSurferMaterials, maleSurferMaterials.Length + 1);
+			if(type == "SuitFemale") System.Array.Resize(ref femaleSurferMaterials, femaleSurferMaterials.Length + 1);
         }
         else {
             AssetBundle myLoadedAsset = DownloadHandlerAssetBundle.GetContent(www);
@@ -314,6 +324,7 @@ public class SwapMaterials : MonoBehaviour
 				}
 		}
 		
+	www.Dispose();
 	// Reached on success and on failures that are not retried, so LoadAllBundles always moves on.
 	loadingBundle = false;
 		

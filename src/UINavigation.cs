@@ -33,6 +33,7 @@ public class UINavigation : MonoBehaviour
     private bool prevAutoHideMenu = false;
     private float sizeScroll = 0.3f;
     private IEnumerator coroutine;
+    private bool quitCancelled = false;
 
     // Use this for initialization
     void Start()
@@ -52,7 +53,7 @@ public class UINavigation : MonoBehaviour
 
         // On phones and tablets the menu never hides itself, since there is no pointer to hover
         // above the screen edge and bring it back.
-        autoHideMenu = !isMobile;
+        autoHideMenu = autoHideMenu && !isMobile;
         SetLanguageButttons();
         InitializeInterfaz();
 
@@ -165,7 +166,7 @@ public class UINavigation : MonoBehaviour
         buttonStore.GetComponent<Toggle>().isOn = (sceneName == "Store");
         buttonAbout.GetComponent<Toggle>().isOn = (sceneName == "About");
 
-        buttonGame.GetComponentInChildren<Text>().color = (sceneName == "Game" || sceneName == "Tutorial") ? Color.white : Color.white;
+        buttonGame.GetComponentInChildren<Text>().color = (sceneName == "Game" || sceneName == "Tutorial") ? Color.black : Color.white;
         buttonSetting.GetComponentInChildren<Text>().color = (sceneName == "Settings") ? Color.black : Color.white;
         buttonStore.GetComponentInChildren<Text>().color = (sceneName == "Store") ? Color.black : Color.white;
         buttonAbout.GetComponentInChildren<Text>().color = (sceneName == "About") ? Color.black : Color.white;
@@ -272,7 +273,10 @@ public class UINavigation : MonoBehaviour
     void OnApplicationQuit()
     {
         // Cancels the first quit so the log coroutine can start and prefs can be written.
-        // SavePrefs(true) then calls Quit again.
+        // SavePrefs(true) then calls Quit again, which is let through.
+        if (quitCancelled)
+            return;
+        quitCancelled = true;
         Application.CancelQuit();
         StartCoroutine(Analytiks.LogEvent("Quit Game"));
         SavePrefs(true);

@@ -755,9 +755,19 @@ public class UISettings : MonoBehaviour {
             // "Unable to write data" gets one retry, with retry set to true so it cannot loop. Any
             // other error, or a second failure, falls through.
             if (www.error == "Unable to write data" && retry == false) {
+                www.Dispose();
                 StartCoroutine(GetAssetBundle(type, packageName, name, version, crc, true));  //  Unable to write data if cache eraser overlapping    
                 yield break;
             }
+
+            // A gear package that failed keeps its place, empty, so the packages after it keep
+            // the indexes SwapMaterials gives them.
+            if (type == "Kite") System.Array.Resize(ref kiteMaterials, kiteMaterials.Length + 1);
+            if (type == "Bar") System.Array.Resize(ref barMaterials, barMaterials.Length + 1);
+            if (type == "Board") System.Array.Resize(ref boardMaterials, boardMaterials.Length + 1);
+            if (type == "Harness") System.Array.Resize(ref harnessMaterials, harnessMaterials.Length + 1);
+            if (type == "SuitMale") System.Array.Resize(ref maleSurferMaterials, maleSurferMaterials.Length + 1);
+            if (type == "SuitFemale") System.Array.Resize(ref femaleSurferMaterials, femaleSurferMaterials.Length + 1);
 
         } else {
 
@@ -785,13 +795,13 @@ public class UISettings : MonoBehaviour {
 
                 // REALLOCATIONS(terrain)= thislocation 
 
-                string[] tempArray = new string[realLocations.Length];
+                GameObject[] tempArray = new GameObject[realLocations.Length];
                 for (int i = 0; i < realLocations.Length; i++) {
-                    tempArray[i] = realLocations[i].name;
+                    tempArray[i] = realLocations[i];
                 }
                 realLocations = new GameObject[realLocations.Length + 1];
                 for (int i = 0; i < tempArray.Length; i++) {
-                    realLocations[i] = GameObject.Find(tempArray[i]);
+                    realLocations[i] = tempArray[i];
                 }
 
                 realLocations[realLocations.Length - 1] = thisLocation;
@@ -947,6 +957,7 @@ public class UISettings : MonoBehaviour {
             if (myLoadedAssetBundle) myLoadedAssetBundle.Unload(false);
         }
 
+        www.Dispose();
         // Cleared on both success and failure, so LoadAllBundles moves on to the next package.
         loadingBundle = false;
     }

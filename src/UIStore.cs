@@ -64,6 +64,7 @@ public class UIStore : MonoBehaviour {
 			listText = www.downloadHandler.text;
 			PlayerPrefs.SetString("StoreItems", listText);
 		}
+		www.Dispose();
 
 		PopulateStoreItems(listText);
 
@@ -93,6 +94,7 @@ public class UIStore : MonoBehaviour {
 				}
 			}
 		}
+		www.Dispose();
 
 		translated = true;
 
@@ -100,7 +102,7 @@ public class UIStore : MonoBehaviour {
 
 	static public void PopulateStoreItems(string itemlist){
 		if(itemlist == "") return;
-		string [] itemsArray = itemlist.Split('\n');
+		string [] itemsArray = itemlist.Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
 		storeItems = new StoreItem[itemsArray.Length];
 		int counter = 0;
 		foreach(string itemEntry in itemsArray){	
@@ -310,6 +312,7 @@ public class UIStore : MonoBehaviour {
 		if(www.result != UnityWebRequest.Result.Success) {
 			Debug.Log("ERROR"+www.error);
 			if (www.error == "Unable to write data" && !retry){
+				www.Dispose();
 				StartCoroutine(GetAssetBundle(packageName, version, crc, true));
 				yield break;
 			}
@@ -318,6 +321,7 @@ public class UIStore : MonoBehaviour {
 			bundle.Unload(false);
 		}
 		
+		www.Dispose();
 		www = null;
 		GenerateVisibleItems();
 

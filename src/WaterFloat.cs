@@ -13,9 +13,9 @@ public class WaterFloat : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
 	{
+		myRB = gameObject.GetComponent<Rigidbody>();
 		if(randomRotation){
 			transform.localEulerAngles = new Vector3(0,Random.Range(0f,360f),0);
-			myRB = gameObject.GetComponent<Rigidbody>();
 			myRB.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
 		}
 	}

@@ -37,7 +37,7 @@ namespace SylaVo
                 // nears the target.
                 transform.localRotation = Quaternion.Slerp(transform.localRotation, target, Time.deltaTime * smooth);
 
-                if (Mathf.Abs(transform.localRotation.eulerAngles.y - target.y) < 1f)
+                if (Mathf.Abs(transform.localRotation.eulerAngles.y - target.eulerAngles.y) < 1f)
                 {
                     opened = true;
                 }
@@ -57,7 +57,7 @@ namespace SylaVo
             {
                 transform.localRotation = Quaternion.Slerp(transform.localRotation, target, Time.deltaTime * smooth);
 
-                if (Mathf.Abs(transform.localRotation.eulerAngles.y - target.y) < 1f)
+                if (Mathf.Abs(transform.localRotation.eulerAngles.y - target.eulerAngles.y) < 1f)
                 {
                     closed = true;
                 }

@@ -153,6 +153,23 @@ public class RideTests
         Assert.Equal(wipedOut ? new[] { Text("Game Over") } : new string[0], Lines(output, "MessageText"));
     }
 
+    // In process: the rider that falls in a ride loaded again is frozen where it fell, as in the first ride.
+    [Fact]
+    public void WipeOutFreezesTheFallenRiderInEveryRide()
+    {
+        Environment.SetEnvironmentVariable("HOME", Run.HomeWith("ShowTutorial=0"));
+        Host.Start();
+        for (int ride = 0; ride < 2; ride++)
+        {
+            UnityEngine.StandInPlayer.LoadScene("Game");
+            Host.Wait(6f);
+            Host.Command("send Kite OnTriggerEnter Terrain0");
+            Host.Wait(1f);
+            UnityEngine.GameObject[] limbs = UnityEngine.Object.FindObjectOfType<BarControl2>().boardCollission.maleObjects;
+            Assert.All(limbs, limb => Assert.True(limb.GetComponent<UnityEngine.Rigidbody>().isKinematic));
+        }
+    }
+
     [Fact]
     public void TrickStillPlayingAtTheLandingWipesOut()
     {

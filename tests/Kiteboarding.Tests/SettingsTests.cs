@@ -84,15 +84,18 @@ public class SettingsTests
         NoFault(output);
     }
 
+    // Offline, with a location and a kite got but not cached, the kite chosen: Settings refreshes and the ride dresses the rider.
     [Fact]
-    public void FailedLocationDownloadLeavesSettingsRefreshing()
+    public void FailedLocationAndGearDownloadsLeaveSettingsAndTheRideWorking()
     {
         string home = Run.NewHome();
         Run.Example("wait 10;click buttonStore;wait 2", home: home);
         string prefs = Path.Combine(Run.Prefs(home), "prefs");
-        File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith("ChickenLoop\t")).Append("ChickenLoop\t%7CTER1"));
-        string output = Run.Example(ToSettings + "click ButtonTerrain;show", offline: true, home: home);
+        File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith("ChickenLoop\t") && !l.StartsWith("Kite\t"))
+            .Append("ChickenLoop\t%7CTER1%7CKIT1").Append("Kite\t3"));
+        string output = Run.Example(ToSettings + "click ButtonTerrain;show;click buttonGame;wait 3", offline: true, home: home);
         Assert.Contains("TextTerrainName: Flat Lagoon", output);
+        Assert.DoesNotContain("at SwapMaterials.", output);
         NoFault(output);
     }
 

@@ -49,7 +49,8 @@ public class StartTests
     {
         string bin = Run.NewHome(), home = Run.NewHome(), path = Environment.GetEnvironmentVariable("PATH");
         string script = Path.Combine(bin, "xdg-open");
-        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > \"$HOME/opened\"\n");
+        // It also writes more to its error stream than a pipe holds.
+        File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > \"$HOME/opened\"\nhead -c 200000 /dev/zero | tr '\\0' w >&2\n");
         if (!OperatingSystem.IsWindows())
             File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
         Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
@@ -66,10 +67,11 @@ public class StartTests
     public void MenuSwitchesScenesHidesInRidesAndSavesOnQuit()
     {
         string home = Run.NewHome();
-        string output = Run.Example("wait 9;where Menu;press m;wait 1;where Menu;press m;wait 1;where Menu;mouse 640 800;wait 1;where Menu;mouse 640 300;"
-            + "click Settings;wait 1;click Store;wait 1;click About;wait 1;click Tutorial;wait 1;set scrollbarVertical 0.5;show", false, home);
+        string output = Run.Example("wait 9;where Menu;press m;wait 1;where Menu;press m;wait 1;where Menu;mouse 640 800;wait 1;where Menu;mouse 640 300;press m;"
+            + "click Settings;wait 1;click Store;wait 1;click About;wait 1;click Tutorial;wait 1;set scrollbarVertical 0.5;show;where Menu", false, home);
         string[] heights = output.Split('\n').Where(l => l.StartsWith("Menu at")).Select(l => l.Split(',')[1].Trim()).ToArray();
-        Assert.Equal(new[] { "48.00", "0.00", "48.00", "0.00" }, heights);
+        // The last m turned auto-hide off, and it stays off in the next ride.
+        Assert.Equal(new[] { "48.00", "0.00", "48.00", "0.00", "0.00" }, heights);
         foreach (string scene in new[] { "Settings", "Store", "About", "Tutorial" })
             Assert.Contains("scene=" + scene + " event=Load Scene", output);
         Assert.Contains("Scene Tutorial", output);
@@ -128,12 +130,19 @@ public class StartTests
         }
     }
 
+    // A device ahead of UTC, in a culture whose date text is not ten characters: whole offset, fixed date and time fields.
     [Fact]
     public void AnalyticsPostsEventsAndTheDeviceOnce()
     {
         string home = Run.NewHome();
-        string first = Run.Example("wait 9", false, home);
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        Environment.SetEnvironmentVariable("LC_ALL", "ko_KR.UTF-8");
+        string first;
+        try { first = Run.Example("wait 9", false, home); }
+        finally { Environment.SetEnvironmentVariable("TZ", null); Environment.SetEnvironmentVariable("LC_ALL", null); }
         Assert.Contains("POST /analytics/addevent.php game=Kiteboarding platform=Linux version=1.0.7", first);
+        Assert.Matches(@"date=\d\d/\d\d/\d{4} time=\d\d:\d\d:\d\d tinmezone=09:00:00 ", first);
+        Assert.Contains(" timezone=09:00:00 ", first);
         Assert.Contains("scene=Splash event=Start Game run=1", first);
         Assert.Contains("store=Download", first);
         Assert.Contains("POST /analytics/adddevice.php uniqueid=", first);
@@ -176,10 +185,14 @@ public class StartTests
             Assert.All(cached, b => Assert.Equal(0xFF, b));
         }
 
-        // With the server down the radio plays one cached track, then goes on to another.
-        string output = Run.Example("wait 45", true, home);
-        var played = output.Split('\n').Where(l => l.StartsWith("file://" + songs + "/")).Distinct();
-        Assert.True(played.Count() >= 2, output);
+        // With the server down, a track missing from the cache and the list ending in a newline, the radio plays
+        // the two cached tracks, then plays them again.
+        File.Delete(Path.Combine(songs, "3.mp3"));
+        File.AppendAllText(Path.Combine(songs, "songs.txt"), "\n");
+        string output = Run.Example("wait 60", true, home);
+        var played = output.Split('\n').Where(l => l.StartsWith("file://" + songs + "/")).ToArray();
+        Assert.True(played.Length >= 3, output);
+        Assert.Equal(new[] { "1.mp3", "2.mp3" }, played.Select(Path.GetFileName).Distinct().Order());
         Assert.DoesNotContain("at RadioStation.", output);
         Assert.False(File.Exists(Path.Combine(songs, "Temp.mp3")));
     }

@@ -127,6 +127,24 @@ public class StoreTests
         NoStoreFault(output);
     }
 
+    // Both locations got, the terrain button pressed on every frame while they load: each stays in the cycle.
+    [Fact]
+    public void LocationsLoadedWhileTheTerrainButtonIsPressedStayChoosable()
+    {
+        InStore(store => { }, () =>
+        {
+            StandInClient.ApproveForTest(StandInClient.NextOrderIdForTest, "rider@example.com");
+            Host.Click("Coral Reef");
+        }, "registerItem.php");
+        Host.Click("Cape Bay");
+        WaitFor(() => PlayerPrefs.GetString("ChickenLoop").Contains("TER1"));
+        StandInPlayer.LoadScene("Settings");
+        Host.Wait(0.1f);
+        UISettings settings = UnityEngine.Object.FindObjectOfType<UISettings>();
+        for (var clock = Stopwatch.StartNew(); settings.realLocations.Length < 2 && clock.Elapsed.TotalSeconds < 20; Host.Click("ButtonTerrain")) Host.Wait(0.02f);
+        Assert.Equal(new[] { "Cape Bay", "Coral Reef" }, settings.realLocations.Select(l => l ? l.name : null));
+    }
+
     [Fact]
     public void ProcessorSwitchWithNoPendingOrderOpensNone()
     {
@@ -153,6 +171,15 @@ public class StoreTests
     {
         string output = Run.Example(ToStore + "show", home: Run.HomeWith("Language=1"));
         Assert.Contains("Description: Un cap de sable avec une plage et une pointe.", output);
+    }
+
+    [Fact]
+    public void CachedListEndingInANewlineShowsItsItemsOffline()
+    {
+        string list = File.ReadAllText(Path.Combine(WebStandIn.DefaultRoot, "Kiteboarding/Store/items.txt"));
+        string output = Run.Example(ToStore + "show", offline: true, home: Run.HomeWith("StoreItems=" + list + "\n"));
+        Assert.Contains("Title: Coral Reef", output);
+        NoStoreFault(output);
     }
 
     [Theory]
