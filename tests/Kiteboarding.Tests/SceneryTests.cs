@@ -65,7 +65,7 @@ public class SceneryTests
         string output = Ride("where Windmill;wait 1;where Windmill;where Buoy1;where SpikeCenter;where Seagull1;wait 0.5;where Seagull1;"
             + "send Door OnTriggerEnter Player;wait 3;where Door;"
             + "mouse 640 360;where Crate;send Crate OnMouseDown;mouse 740 400;wait 0.1;send Crate OnMouseUp;where Crate;mouse 100 100;wait 0.1;where Crate;"
-            + "hold left;wait 1;where OldBar;release left;wait 10;where DeepFish(Clone);wait 0.5;where DeepFish(Clone);click Test Rider", home);
+            + "where OldKite;hold left;wait 1;where OldBar;release left;wait 10;where DeepFish(Clone);wait 0.5;where DeepFish(Clone);click Test Rider", home);
         List<float[]> mill = Where(output, "Windmill");
         Assert.InRange((mill[1][4] - mill[0][4] + 360f) % 360f, 39f, 41f);
         Assert.Equal(0.3f, Where(output, "Buoy1")[0][1], 2);
@@ -77,6 +77,7 @@ public class SceneryTests
         Assert.True(crate[1][0] > crate[0][0] && crate[1][1] > crate[0][1], "dragged right and up");
         Assert.Equal(crate[1], crate[2]);
         Assert.Equal(315f, Where(output, "OldBar")[0][5], 1);
+        Assert.Equal(0f, Where(output, "OldKite")[0][4], 0); // left alone, the old kite keeps square to the wind
         List<float[]> fish = Where(output, "DeepFish(Clone)");
         Assert.Equal(2, fish.Count);
         Assert.NotEqual(fish[0].Take(3), fish[1].Take(3));

@@ -173,6 +173,7 @@ public class StartTests
     public void RadioCachesTracksInvertedAndPlaysOfflineFromTheCache()
     {
         string home = Run.HomeWith("VolumeBG=0.8");
+        Assert.DoesNotContain("at RadioStation.", Run.Example("wait 15", true, home)); // nothing cached yet
         Run.Example("wait 60", false, home);
         string songs = Library(home, "Songs");
         Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "www/audio/kitesongs.txt")), File.ReadAllText(Path.Combine(songs, "songs.txt")));
