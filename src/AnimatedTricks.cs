@@ -363,7 +363,7 @@ public class AnimatedTricks : MonoBehaviour
 				sex = packageName.Replace("tricks.", "")+"Male.anim";
 			}
 			
-			AnimationClip clip = (bundle.LoadAsset(sex, typeof(AnimationClip)) as AnimationClip);
+			AnimationClip clip = bundle.LoadAsset(sex, typeof(AnimationClip)) as AnimationClip;
 			// Unload(false) frees the bundle but keeps the loaded clip usable.
 			bundle.Unload(false);
 			

@@ -221,9 +221,9 @@ public class BarControl2 : MonoBehaviour
         {
             // Rotation del Settings
             float barAngleTarget = 0;
-            if (Input.GetKey("left") || (bool)gamepad.dPad.left)
+            if (Input.GetKey("left") || gamepad.dPad.left)
                 barAngleTarget = -1.0f;
-            if (Input.GetKey("right") || (bool)gamepad.leftStick.right || (bool)gamepad.dPad.right)
+            if (Input.GetKey("right") || gamepad.leftStick.right || gamepad.dPad.right)
                 barAngleTarget = 1.0f;
             // Any nonzero analog stick value overrides the digital input and gives a proportional
             // target between -1 and 1.
@@ -314,9 +314,9 @@ public class BarControl2 : MonoBehaviour
 
             // Movimiento FRONTAL
             barpressure = 0.0f;
-            if (Input.GetKey("up") || gamepad.leftStick.up || (bool)gamepad.dPad.up)
+            if (Input.GetKey("up") || gamepad.leftStick.up || gamepad.dPad.up)
                 barpressure = -1.0f;
-            if (Input.GetKey("down") || gamepad.leftStick.down || (bool)gamepad.dPad.down)
+            if (Input.GetKey("down") || gamepad.leftStick.down || gamepad.dPad.down)
                 barpressure = 1.0f;
             if (gamepad.leftStick.vertical != 0)
                 barpressure = -gamepad.leftStick.vertical;

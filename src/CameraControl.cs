@@ -269,12 +269,12 @@ public class CameraControl : MonoBehaviour
         // The paused orbit uses unscaled delta time because timeScale is 0.
         if (paused) {
 
-            if (Input.GetKey("left") || gamepad.leftStick.horizontal < -0.5f || (Pressable)gamepad.dPad.left)
+            if (Input.GetKey("left") || gamepad.leftStick.horizontal < -0.5f || gamepad.dPad.left)
             {
                 transform.RotateAround(surfer.position, Vector3.up, camPausedSpeed * Time.unscaledDeltaTime); // look at target orbit horizontal 
             }
 
-            if (Input.GetKey("right") || gamepad.leftStick.horizontal > 0.5f || (Pressable)gamepad.dPad.right)
+            if (Input.GetKey("right") || gamepad.leftStick.horizontal > 0.5f || gamepad.dPad.right)
             {
                 transform.RotateAround(surfer.position, Vector3.up, -camPausedSpeed * Time.unscaledDeltaTime);
             }
@@ -283,13 +283,13 @@ public class CameraControl : MonoBehaviour
             // orbits only while the camera is below the surfer and down only while above.
             bool lookUpLimit = Vector3.ProjectOnPlane(Vector3.Normalize(transform.position - surfer.position), Vector3.up).magnitude > 0.1f;
 
-            if (Input.GetKey("up") || gamepad.leftStick.vertical > 0.5f || (Pressable)gamepad.dPad.up)
+            if (Input.GetKey("up") || gamepad.leftStick.vertical > 0.5f || gamepad.dPad.up)
             {
                 if(lookUpLimit || transform.position.y - surfer.position.y < 0)
                     transform.RotateAround(surfer.position, transform.right, camPausedSpeed * Time.unscaledDeltaTime); // look at target orbit vertical
             }
 
-            if (Input.GetKey("down") || gamepad.leftStick.vertical < -0.5f || (Pressable)gamepad.dPad.down)
+            if (Input.GetKey("down") || gamepad.leftStick.vertical < -0.5f || gamepad.dPad.down)
             {
                 if(lookUpLimit || transform.position.y - surfer.position.y > 0)
                     transform.RotateAround(surfer.position, transform.right, -camPausedSpeed * Time.unscaledDeltaTime);

@@ -41,7 +41,7 @@ public class RandomFloats : MonoBehaviour {
 			for (var i=0; i < 11; i++) {
 				for(var j=0; j < floatsPerInterval; j++) {
 					var fn = Random.Range(0, sampleFloats.Length);
-					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0))) as GameObject;
+					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0)));
 					ft.transform.parent = floats.transform;
 					var floatVector3 = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, (10+j*spaceBetweenFloats+Random.Range(-5,5)));
 					ft.transform.localPosition = floatVector3;
@@ -51,7 +51,7 @@ public class RandomFloats : MonoBehaviour {
 			for (var i=0; i < 11; i++) {
 				for(var j=0; j < floatsPerInterval; j++) {
 					var fn = Random.Range(0, sampleFloats.Length);
-					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0))) as GameObject;
+					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0)));
 					ft.transform.parent = floats.transform;
 					var floatVector3 = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, ((range)/2 + 10+j*spaceBetweenFloats+Random.Range(-5,5)));
 					ft.transform.localPosition = floatVector3;
@@ -64,7 +64,7 @@ public class RandomFloats : MonoBehaviour {
 			var vxxj = (((range) + (range)/2 + 10+floatsPerInterval*spaceBetweenFloats)/2);
             for (var i = 0; i < 5; i++)
             {
-                var fn = Instantiate(longBar, floats.transform.position, Quaternion.identity) as GameObject;
+                var fn = Instantiate(longBar, floats.transform.position, Quaternion.identity);
                 fn.transform.parent = floats.transform;
                 var floatVector3 = new Vector3((-80 + (i * 40)), 0, vxj);
                 fn.transform.localPosition = floatVector3;
@@ -73,7 +73,7 @@ public class RandomFloats : MonoBehaviour {
             }
             for (var i = 0; i < 5; i++)
             {
-                var fn = Instantiate(longBarSpiked, floats.transform.position, Quaternion.identity) as GameObject;
+                var fn = Instantiate(longBarSpiked, floats.transform.position, Quaternion.identity);
                 fn.transform.parent = floats.transform;
                 var floatVector3 = new Vector3((-80 + (i * 40)), 0, vxxj);
                 fn.transform.localPosition = floatVector3;

@@ -33,7 +33,7 @@ public class ReloadControl : MonoBehaviour
     }
     void NewSurferBoard()
     {
-        GameObject fn = Instantiate(surfer_board, transform.position, surfer_board.transform.rotation) as GameObject;
+        GameObject fn = Instantiate(surfer_board, transform.position, surfer_board.transform.rotation);
         // The prefab holds both riders, and the unused one is deactivated.
         if (UISettings.surfer == 0) {
             kSurfer = fn.transform.Find ("SurferMale");
