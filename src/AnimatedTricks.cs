@@ -351,19 +351,19 @@ public class AnimatedTricks : MonoBehaviour
 		{
 			AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(www);
 			print("Trick " + packageName);
-			string sex = "";
+			string clipName = "";
 			if(isFemale)
 			{
 				// A package such as "tricks.X" maps to the asset "XFemale.anim" or "XMale.anim",
 				// matching the rider.
-				sex = packageName.Replace("tricks.", "")+"Female.anim";
+				clipName = packageName.Replace("tricks.", "")+"Female.anim";
 			}
 			else
 			{
-				sex = packageName.Replace("tricks.", "")+"Male.anim";
+				clipName = packageName.Replace("tricks.", "")+"Male.anim";
 			}
 			
-			AnimationClip clip = bundle.LoadAsset(sex, typeof(AnimationClip)) as AnimationClip;
+			AnimationClip clip = bundle.LoadAsset(clipName, typeof(AnimationClip)) as AnimationClip;
 			// Unload(false) frees the bundle but keeps the loaded clip usable.
 			bundle.Unload(false);
 			

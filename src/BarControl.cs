@@ -82,15 +82,15 @@ public class BarControl : MonoBehaviour
         delta = Mathf.Abs(delta); // en caso de que nos metan un valor negativo de delta, hay que siempre hay que ir de mayor a menor
         if (to > from)
         {
-            float num = from + delta;
-            if (num > to)
-                num = to;
-            return num;
+            float raised = from + delta;
+            if (raised > to)
+                raised = to;
+            return raised;
         }
-        float num2 = from - delta;
-        if (num2 < to)
-            num2 = to;
-        return num2;
+        float lowered = from - delta;
+        if (lowered < to)
+            lowered = to;
+        return lowered;
     }
 
     private void LateUpdate()

@@ -89,9 +89,9 @@ public class BoardControl : MonoBehaviour
                 // picks the side and applies a 50 yaw torque.
                 var dir = (currentpos - prevpos).normalized;
 
-                var forw = this.transform.right.normalized;
+                var right = this.transform.right.normalized;
 
-                var dot = Vector3.Dot(dir, forw);
+                var dot = Vector3.Dot(dir, right);
 
                 Vector3 turnForce = new Vector3(0, 50f, 0);
 

@@ -273,13 +273,13 @@ public class RadioStation : MonoBehaviour {
 	/// <summary>
 	/// Compares whole track lines as stored in playedSongs.
 	/// </summary>
-	bool played(string songnumber){
+	bool played(string songline){
 		bool found = false;
 		if (playedSongs == null) {
 			return found;
 		}
 		for (int i = 0; i < playedSongs.Count; i++) {
-			if (playedSongs[i] == songnumber) {
+			if (playedSongs[i] == songline) {
 				found = true;
 			}
 		}

@@ -58,27 +58,27 @@ public class RandomFloats : MonoBehaviour {
 					ft.SetActive(true);
 				}
 			}
-			// Bar depths for range 500: vxj = 5+(250+200)/2 = 230 and vxxj = (500+250+10+200)/2 =
-			// 480.
-			var vxj = (5 + ((range)/2 + floatsPerInterval * spaceBetweenFloats) / 2);
-			var vxxj = (((range) + (range)/2 + 10+floatsPerInterval*spaceBetweenFloats)/2);
+			// Bar depths for range 500: longBarDepth = 5+(250+200)/2 = 230 and spikedBarDepth =
+			// (500+250+10+200)/2 = 480.
+			var longBarDepth = (5 + ((range)/2 + floatsPerInterval * spaceBetweenFloats) / 2);
+			var spikedBarDepth = (((range) + (range)/2 + 10+floatsPerInterval*spaceBetweenFloats)/2);
             for (var i = 0; i < 5; i++)
             {
-                var fn = Instantiate(longBar, floats.transform.position, Quaternion.identity);
-                fn.transform.parent = floats.transform;
-                var floatVector3 = new Vector3((-80 + (i * 40)), 0, vxj);
-                fn.transform.localPosition = floatVector3;
-                fn.transform.localEulerAngles = new Vector3(0, 0, 0);
-                fn.SetActive(true);
+                var bar = Instantiate(longBar, floats.transform.position, Quaternion.identity);
+                bar.transform.parent = floats.transform;
+                var floatVector3 = new Vector3((-80 + (i * 40)), 0, longBarDepth);
+                bar.transform.localPosition = floatVector3;
+                bar.transform.localEulerAngles = new Vector3(0, 0, 0);
+                bar.SetActive(true);
             }
             for (var i = 0; i < 5; i++)
             {
-                var fn = Instantiate(longBarSpiked, floats.transform.position, Quaternion.identity);
-                fn.transform.parent = floats.transform;
-                var floatVector3 = new Vector3((-80 + (i * 40)), 0, vxxj);
-                fn.transform.localPosition = floatVector3;
-                fn.transform.localEulerAngles = new Vector3(0, 0, 0);
-                fn.SetActive(true);
+                var bar = Instantiate(longBarSpiked, floats.transform.position, Quaternion.identity);
+                bar.transform.parent = floats.transform;
+                var floatVector3 = new Vector3((-80 + (i * 40)), 0, spikedBarDepth);
+                bar.transform.localPosition = floatVector3;
+                bar.transform.localEulerAngles = new Vector3(0, 0, 0);
+                bar.SetActive(true);
             }
 		}
 	}

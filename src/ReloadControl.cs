@@ -33,22 +33,22 @@ public class ReloadControl : MonoBehaviour
     }
     void NewSurferBoard()
     {
-        GameObject fn = Instantiate(surfer_board, transform.position, surfer_board.transform.rotation);
+        GameObject surferBoard = Instantiate(surfer_board, transform.position, surfer_board.transform.rotation);
         // The prefab holds both riders, and the unused one is deactivated.
         if (UISettings.surfer == 0) {
-            kSurfer = fn.transform.Find ("SurferMale");
-            if(fn.transform.Find("SurferFemale"))
-                fn.transform.Find ("SurferFemale").gameObject.SetActive(false);
+            kSurfer = surferBoard.transform.Find ("SurferMale");
+            if(surferBoard.transform.Find("SurferFemale"))
+                surferBoard.transform.Find ("SurferFemale").gameObject.SetActive(false);
         } else {
-            kSurfer = fn.transform.Find ("SurferFemale");
-            fn.transform.Find("SurferMale").gameObject.SetActive(false);
+            kSurfer = surferBoard.transform.Find ("SurferFemale");
+            surferBoard.transform.Find("SurferMale").gameObject.SetActive(false);
         }
-        kBoard = fn.transform.Find("Board");
+        kBoard = surferBoard.transform.Find("Board");
 
         // Children are detached first so surfer and board survive as root objects when the wrapper
         // is destroyed.
-        fn.transform.DetachChildren();
-        Destroy(fn);
+        surferBoard.transform.DetachChildren();
+        Destroy(surferBoard);
 
         kSurfer.position = transform.position;
         bc2.surfer = kSurfer;

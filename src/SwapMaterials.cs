@@ -170,14 +170,14 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "SuitFemale") System.Array.Resize(ref femaleSurferMaterials, femaleSurferMaterials.Length + 1);
         }
         else {
-            AssetBundle myLoadedAsset = DownloadHandlerAssetBundle.GetContent(www);
+            AssetBundle myLoadedAssetBundle = DownloadHandlerAssetBundle.GetContent(www);
 
 			if(type == "Kite"){
 				// For example "kites.red" loads the asset "red.mat".
 				string materialName = packageName.Replace("kites.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				// Unloading with false frees the bundle but keeps the loaded material alive.
-				myLoadedAsset.Unload(false);
+				myLoadedAssetBundle.Unload(false);
 				
 
 				// Grows the array by one: with three materials, the copy keeps indices 0 to 2 and
@@ -202,10 +202,10 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "Bar"){
 
 				string materialName = packageName.Replace("bars.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				
 				
-				myLoadedAsset.Unload(false);				
+				myLoadedAssetBundle.Unload(false);				
 
 				Material[] newArray2 = new Material [barMaterials.Length];
 
@@ -227,9 +227,9 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "Board"){
 
 				string materialName = packageName.Replace("boards.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				
-				myLoadedAsset.Unload(false);				
+				myLoadedAssetBundle.Unload(false);				
 
 				Material[] newArray3 = new Material [boardMaterials.Length];
 
@@ -251,10 +251,10 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "Harness"){
 
 				string materialName = packageName.Replace("harness.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				
 				
-				myLoadedAsset.Unload(false);				
+				myLoadedAssetBundle.Unload(false);				
 
 				Material[] newArray4 = new Material [harnessMaterials.Length];
 
@@ -276,10 +276,10 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "SuitMale"){
 
 				string materialName = packageName.Replace("suitsmale.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				
 				
-				myLoadedAsset.Unload(false);				
+				myLoadedAssetBundle.Unload(false);				
 
 				Material[] newArray5 = new Material [maleSurferMaterials.Length];
 
@@ -301,10 +301,10 @@ public class SwapMaterials : MonoBehaviour
 			if(type == "SuitFemale"){
 				print("Suit Female " + packageName);
 				string materialName = packageName.Replace("suitsfemale.","") + ".mat"; //convert package name to asset bundle name
-				Material myMat = myLoadedAsset.LoadAsset(materialName, typeof(Material)) as Material;
+				Material myMat = myLoadedAssetBundle.LoadAsset(materialName, typeof(Material)) as Material;
 				
 				
-				myLoadedAsset.Unload(false);				
+				myLoadedAssetBundle.Unload(false);				
 
 				Material[] newArray6 = new Material [femaleSurferMaterials.Length];
 

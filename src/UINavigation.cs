@@ -54,7 +54,7 @@ public class UINavigation : MonoBehaviour
         // On phones and tablets the menu never hides itself, since there is no pointer to hover
         // above the screen edge and bring it back.
         autoHideMenu = autoHideMenu && !isMobile;
-        SetLanguageButttons();
+        SetLanguageButtons();
         InitializeInterfaz();
 
         // Set last so that toggle events fired while InitializeInterfaz sets isOn don't start a
@@ -68,7 +68,7 @@ public class UINavigation : MonoBehaviour
         if ((sceneName == "Settings") || (sceneName == "Tutorial"))
         {
             if (UISettings.changeMenuLanguage)
-                SetLanguageButttons();
+                SetLanguageButtons();
         }
 
         if ((sceneName == "Game") || (sceneName == "Tutorial"))
@@ -175,7 +175,7 @@ public class UINavigation : MonoBehaviour
     /// <summary>
     /// Set the text in the correct language.
     /// </summary>
-    private void SetLanguageButttons()
+    private void SetLanguageButtons()
     {
         if (UISettings.showTutorial)
             buttonGame.GetComponentInChildren<Text>().text = LanguageManager.GetText("Tutorial");

@@ -259,12 +259,12 @@ public class UISettings : MonoBehaviour {
             localTerrains[terrain].SetActive(true);
             textTerrainName.text = localTerrains[terrain].name;
 
-            string[] wiPosn = new string[] { "South Spot", "West Spot", "North Spot", "East Spot" };
+            string[] spotNames = new string[] { "South Spot", "West Spot", "North Spot", "East Spot" };
 
             // Locations above maxPlayableLocation show as Locked.
             if (terrain <= GameControl.maxPlayableLocation) {
 
-                textLocationName.text = LanguageManager.GetText(wiPosn[spot]);
+                textLocationName.text = LanguageManager.GetText(spotNames[spot]);
 
                 // On the newest unlocked location, only spots whose flag is set get a tick. Every
                 // earlier location shows all spots as done.
