@@ -120,7 +120,7 @@ public class PlayIntroSound : MonoBehaviour
 		int lanselected = 0;
 		SystemLanguage language = Application.systemLanguage;
 		string stlanguage = language.ToString();
-		for (int i = 0; i < 12; i++)
+		for (int i = 0; i < LanguageManager.langNames.Length; i++)
 		{
 			if (LanguageManager.langNames[i] == stlanguage)
 				lanselected = i;
