@@ -1,4 +1,4 @@
-// Ride: the ride (J10), jumps and tricks (J11), screenshots (J12), the tutorial (J13), and the rules they rest on.
+// Ride: the ride, jumps and tricks, screenshots, the tutorial, and the rules they rest on.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// Time-of-day dial (J16) and scenery (J17) in the Game scene, driven through the example's commands.
+// Time-of-day dial and scenery in the Game scene, driven through the example's commands.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

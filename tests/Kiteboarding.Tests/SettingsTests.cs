@@ -1,4 +1,4 @@
-// Settings: ride settings (J3), language (J4), purchased content (J5), the download button (J18), and the rules they rest on.
+// Settings: ride settings, language, purchased content, the download button, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;

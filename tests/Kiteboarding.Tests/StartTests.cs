@@ -1,4 +1,4 @@
-// Start (J1), menu (J2), About licence (J9), analytics (J14), radio (J15) and the new-version download (J18).
+// Start, menu, About licence, analytics, radio and the new-version download.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Store: browse (J6), get or update an item (J7), buy a paid item (J8), and the rules they rest on.
+// Store: browse, get or update an item, buy a paid item, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
