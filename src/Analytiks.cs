@@ -247,8 +247,7 @@ public class Analytiks : MonoBehaviour
 			jsonForm.AddField("language",LanguageManager.langNames[UISettings.defaultLanguage]);
 			jsonForm.AddField("devicetype",SystemInfo.deviceType.ToString());
 			jsonForm.AddField("uniqueid",SystemInfo.deviceUniqueIdentifier);
-			string store = UIAbout.appStore.ToString();
-			jsonForm.AddField("store",store);
+			jsonForm.AddField("store",UIAbout.appStore.ToString());
 			
 			jsonForm.AddField("hash",hash);
 	

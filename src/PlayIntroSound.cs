@@ -118,8 +118,7 @@ public class PlayIntroSound : MonoBehaviour
 
 		//SELECT THE DEFAULT LANGUAGE ACCORDING TO THE OPERATING SYSTEM
 		int lanselected = 0;
-		SystemLanguage language = Application.systemLanguage;
-		string stlanguage = language.ToString();
+		string stlanguage = Application.systemLanguage.ToString();
 		for (int i = 0; i < LanguageManager.langNames.Length; i++)
 		{
 			if (LanguageManager.langNames[i] == stlanguage)

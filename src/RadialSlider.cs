@@ -48,7 +48,6 @@ public class RadialSlider : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
         GraphicRaycaster ray = GetComponentInParent<GraphicRaycaster>();
         StandaloneInputModule uiModule = (StandaloneInputModule) FindObjectOfType(typeof(StandaloneInputModule));
-        Text t = GetComponentInChildren<Text>();
 
         if(ray != null && uiModule != null)
         {

@@ -43,8 +43,7 @@ public class RandomFloats : MonoBehaviour {
 					var fn = Random.Range(0, sampleFloats.Length);
 					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0)));
 					ft.transform.parent = floats.transform;
-					var floatVector3 = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, (10+j*spaceBetweenFloats+Random.Range(-5,5)));
-					ft.transform.localPosition = floatVector3;
+					ft.transform.localPosition = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, (10+j*spaceBetweenFloats+Random.Range(-5,5)));
 					ft.SetActive(true);
 				}
 			}
@@ -53,8 +52,7 @@ public class RandomFloats : MonoBehaviour {
 					var fn = Random.Range(0, sampleFloats.Length);
 					var ft = Instantiate (sampleFloats [fn], floats.transform.position, Quaternion.Euler (new Vector3(0, Random.Range(0,360), 0)));
 					ft.transform.parent = floats.transform;
-					var floatVector3 = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, ((range)/2 + 10+j*spaceBetweenFloats+Random.Range(-5,5)));
-					ft.transform.localPosition = floatVector3;
+					ft.transform.localPosition = new Vector3(((-100+i*20+Random.Range(-8,8))), 0, ((range)/2 + 10+j*spaceBetweenFloats+Random.Range(-5,5)));
 					ft.SetActive(true);
 				}
 			}
@@ -66,8 +64,7 @@ public class RandomFloats : MonoBehaviour {
             {
                 var bar = Instantiate(longBar, floats.transform.position, Quaternion.identity);
                 bar.transform.parent = floats.transform;
-                var floatVector3 = new Vector3((-80 + (i * 40)), 0, longBarDepth);
-                bar.transform.localPosition = floatVector3;
+                bar.transform.localPosition = new Vector3((-80 + (i * 40)), 0, longBarDepth);
                 bar.transform.localEulerAngles = new Vector3(0, 0, 0);
                 bar.SetActive(true);
             }
@@ -75,8 +72,7 @@ public class RandomFloats : MonoBehaviour {
             {
                 var bar = Instantiate(longBarSpiked, floats.transform.position, Quaternion.identity);
                 bar.transform.parent = floats.transform;
-                var floatVector3 = new Vector3((-80 + (i * 40)), 0, spikedBarDepth);
-                bar.transform.localPosition = floatVector3;
+                bar.transform.localPosition = new Vector3((-80 + (i * 40)), 0, spikedBarDepth);
                 bar.transform.localEulerAngles = new Vector3(0, 0, 0);
                 bar.SetActive(true);
             }
